@@ -1,0 +1,77 @@
+using DarkTonic.MasterAudio;
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// Mutes or unmutes the "sfx" bus. The choice persists in PlayerPrefs "mute_state", where 1 means
+/// muted and a missing key means unmuted.
+/// </summary>
+public class MuteButton : MonoBehaviour
+{
+  Button button;
+  Image image;
+  bool isMute;
+  float muteAlpha = 0.4f;
+
+  void Awake()
+  {
+    // Applied in Awake, so the saved state holds before any Start plays sound.
+    isMute = PlayerPrefs.GetInt("mute_state", 0) == 1;
+    if (isMute)
+    { MasterAudio.MuteBus("sfx"); }
+    else
+    { MasterAudio.UnmuteBus("sfx"); }
+
+    button = GetComponent<Button>();
+    image = GetComponentInChildren<InnerImageScript>().GetComponent<Image>();
+  }
+
+  void Start()
+  {
+    image.DOFade(0, 0);
+    button.interactable = false;
+  }
+
+  public void FadeIn()
+  {
+    {
+      float alpha = 1;
+      if (isMute)
+      {
+        // When muted, the button stays visible but dimmed to 0.4 alpha.
+        alpha = muteAlpha;
+      }
+      image.DOFade(alpha, 0.2f);
+      button.interactable = true;
+    }
+  }
+
+  public void FadeOut()
+  {
+    image.DOFade(0, 0.2f);
+    button.interactable = false;
+  }
+
+  public void ToggleMute()
+  {
+    if (isMute)
+    {
+      PlayerPrefs.SetInt("mute_state", 0);
+      isMute = false;
+      MasterAudio.UnmuteBus("sfx");
+      image.DOFade(1, 0.2f);
+    }
+    else
+    {
+      PlayerPrefs.SetInt("mute_state", 1);
+      isMute = true;
+      MasterAudio.MuteBus("sfx");
+      image.DOFade(muteAlpha, 0.2f);
+    }
+  }
+
+
+
+}

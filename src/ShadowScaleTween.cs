@@ -1,0 +1,39 @@
+using UnityEngine;
+using DG.Tweening;
+
+//SCALES IN WHEN APPEARS ON THE SOLUTION PREVIEW CAMERA
+public class ShadowScaleTween : MonoBehaviour {
+
+    private Vector3 myscale;
+
+	// Use this for initialization
+	void Start () {
+        myscale = transform.localScale;
+        // Starts near zero; the scale read just before is the target for ScaleIn and the pulse.
+        transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
+    }
+	
+    public void ScaleIn() {
+        transform.DOScale(myscale, 3f).OnComplete(scale);
+    }
+
+    void scale()
+    {
+        Sequence scalSequence = DOTween.Sequence();
+        scalSequence.SetEase(Ease.Linear);
+        scalSequence.SetLoops(-1);
+        // Pulses 0.1 below full size on each axis and back, 10 s a cycle, repeating until killed.
+        scalSequence.Append(transform.DOScale(new Vector3(myscale.x - 0.1f, myscale.y - 0.1f, myscale.z - 0.1f), 5f));
+        scalSequence.Append(transform.DOScale(myscale, 5f));
+    }
+
+    public void EndAnimation() {
+        // Ends at 0.01 rather than zero, then deactivates the object.
+        transform.DOScale(0.01f, 2.5f).OnComplete(OnScaleOutComplete);
+    }
+
+    void OnScaleOutComplete()
+    {
+        gameObject.SetActive(false);
+    }
+}
