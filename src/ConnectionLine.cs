@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using AdsKit.Core.Utilities;
 
-using BayatGames.SaveGameFree;
 
 using DG.Tweening;
 using DarkTonic.MasterAudio;
