@@ -264,9 +264,7 @@ public class SolutionManager : MonoBehaviour
             }
         }
 
-        // buildIndex ranges from 0 to sceneCountInBuildSettings - 1, so this comparison is false
-        // for every scene.
-        isLastLevel = SceneManager.GetActiveScene().buildIndex == SceneManager.sceneCountInBuildSettings;
+        isLastLevel = SceneManager.GetActiveScene().buildIndex == SceneManager.sceneCountInBuildSettings - 1;
 
         colorOiginal = Camera_Manager.Get().GetActiveCamera().backgroundColor;
     }

@@ -85,7 +85,7 @@ public class TouchManager : MonoBehaviour
 
                     // Touch detectors are ranked by screen-pixel distance from the cursor to their
                     // touchable's position, not by ray distance. The detector whose touchable is
-                    // drawn nearest the pointer wins.
+                    // drawn nearest the pointer wins, unless a Box is nearer along the ray.
                     if (hits[k].transform.CompareTag("TouchDetector"))
                     {
 
@@ -96,7 +96,7 @@ public class TouchManager : MonoBehaviour
                         {
                             distanceToLookedAtBox = hits[k].distance;
 
-                            if (blockDistance >= distanceFromMouse)
+                            if (blockDistance >= distanceToLookedAtBox)
                             {
                                 closestDistanceTD = distanceFromMouse;
                                 closestTouchDetector = hits[k].transform.GetComponent<TouchDetector>();
@@ -126,7 +126,7 @@ public class TouchManager : MonoBehaviour
 
                     bool emptyPath = true;
 
-                    RaycastHit[] hits2 = Physics.RaycastAll(closestTouchDetector.GetGuzik().GetTransform().position, Camera_Manager.Get().GetActiveCamera().transform.position, 200);
+                    RaycastHit[] hits2 = Physics.RaycastAll(closestTouchDetector.GetGuzik().GetTransform().position, Camera_Manager.Get().GetActiveCamera().transform.position - closestTouchDetector.GetGuzik().GetTransform().position, 200);
                     for (int i = 0; i < hits2.Length; i++)
                     {
                         // A hit blocks the click only if it is not a touch detector and its

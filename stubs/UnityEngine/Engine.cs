@@ -250,7 +250,8 @@ namespace UnityEngine
                 }
                 if (original is Behaviour b) ((Behaviour)map[original]).enabled = b.enabled;
             }
-            copy.transform.SetParent(parent, false);
+            copy.transform.parentTransform = parent;
+            if (parent != null) parent.children.Add(copy.transform);
             copy.transform.position = position;
             copy.transform.rotation = rotation;
             Wake(copy);
