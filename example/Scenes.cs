@@ -25,7 +25,7 @@ public static class Scenes
 
         GameObject canvas = new GameObject("Canvas");
         UIScript ui = canvas.AddComponent<UIScript>();
-        ui.menuButton = MenuItem<MenuButton>(canvas, "MenuButton", null);
+        ui.menuButton = MenuItem<MenuButton>(canvas, "MenuButton", b => b.ToggleMenu);
         ui.nextLevelButton = MenuItem<NextLevelButton>(canvas, "NextLevelButton", b => b.GoToNextLevel);
         ui.previousLevelButton = MenuItem<PreviousLevelButton>(canvas, "PreviousLevelButton", b => b.GoToPreviousLevel);
         ui.muteButton = MenuItem<MuteButton>(canvas, "MuteButton", b => b.ToggleMute);
@@ -42,9 +42,8 @@ public static class Scenes
     static T MenuItem<T>(GameObject canvas, string name, Func<T, Action> click) where T : MonoBehaviour
     {
         GameObject item = Child(canvas.transform, name);
-        Button button = item.AddComponent<Button>();
         T script = item.AddComponent<T>();
-        if (click != null) button.onClick.AddListener(click(script));
+        item.AddComponent<Button>().onClick.AddListener(click(script));
         GameObject image = Child(item.transform, "Image");
         image.AddComponent<Image>();
         image.AddComponent<InnerImageScript>();

@@ -18,11 +18,15 @@ public class ExitButton : MonoBehaviour
 
     public void FadeIn()
     {
+        image.DOFade(1, 0.2f);
+        button.interactable = true;
 	}
 
 
 	public void FadeOut()
     {
+        image.DOFade(0, 0.2f);
+        button.interactable = false;
     }
 
     private void FadeBackIn()

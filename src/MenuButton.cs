@@ -18,9 +18,18 @@ public class MenuButton : MonoBehaviour
 
   public void FadeIn()
   {
+    image.DOFade(1, 0.2f);
+    button.interactable = true;
   }
 
   public void FadeOut()
   {
+    image.DOFade(0, 0.2f);
+    button.interactable = false;
+  }
+
+  public void ToggleMenu()
+  {
+    UIScript.Get().ToggleMenu();
   }
 }

@@ -21,10 +21,26 @@ public class fullLink : MonoBehaviour
 
     public void FadeIn()
     {
+        this.gameObject.SetActive(true);
+        text.DOKill(false);
+        text.DOFade(1, 0.2f);
+        text.raycastTarget = true;
+        button.interactable = true;
     }
 
+    /// <summary>
+    /// The object goes inactive once the text has faded out.
+    /// </summary>
     public void FadeOut()
     {
+        text.DOFade(0, 0.2f).OnComplete(Hide);
+        text.raycastTarget = false;
+        button.interactable = false;
+    }
+
+    void Hide()
+    {
+        this.gameObject.SetActive(false);
     }
 
     public void Open()
