@@ -141,6 +141,7 @@ public class GuzikInnerCubePress : MonoBehaviour, IGuzikFeature {
 				if (allInnerCubes [i].IsInitVisible ()) {
 					continue;
 				}
+				allInnerCubes [i].StorePositionWhenVisible ();
 			}
 		}
 	}
@@ -216,9 +217,21 @@ public class GuzikInnerCubePress : MonoBehaviour, IGuzikFeature {
 	}
 
 	public void SwitchToDefaultStateInEditor (bool includeEntangledButton = true) {
+		for (int i = 0; i < innerCubes.Count; i++) {
+			innerCubes [i].MoveToDefaultStatePositionInEditor ();
+		}
+		if (includeEntangledButton && entangledButton != null) {
+			entangledButton.SwitchToDefaultStateInEditor (false);
+		}
 	}
 
 	public void SwitchToSecondStateInEditor (bool includeEntangledButton = true) {
+		for (int i = 0; i < innerCubes.Count; i++) {
+			innerCubes [i].MoveToSecondStatePositionInEditor ();
+		}
+		if (includeEntangledButton && entangledButton != null) {
+			entangledButton.SwitchToSecondStateInEditor (false);
+		}
 	}
 
 	private IEnumerator UnPressWithDelayCO (float delay) {

@@ -127,8 +127,7 @@ public class Rotator : MonoBehaviour, ITouchable {
 
         block = true;
 
-        // Computed but unused here; the helper below always turns 90 degrees, even when is180 is
-        // set.
+        // Computed but unused here.
         Quaternion newRotationCalculated = transform.localRotation * Quaternion.Euler(0f, rotationAngle, 0f);
 
         originalParent = transform.parent;
@@ -143,7 +142,7 @@ public class Rotator : MonoBehaviour, ITouchable {
     
         rotateTrans.SetParent(newParent.transform, true);
 
-        Quaternion newRotation = newParent.transform.localRotation * Quaternion.Euler(0f, 90f, 0f);
+        Quaternion newRotation = newParent.transform.localRotation * Quaternion.Euler(0f, rotationAngle, 0f);
         newParent.transform.localRotation = newRotation;
 
         rotateTrans.SetParent(originalRotateTransParent, true);
