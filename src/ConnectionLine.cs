@@ -221,6 +221,7 @@ public class ConnectionLine : MonoBehaviour, ITouchable
 
     public void CheckIsVisible()
     {
+        IsVisible();
     }
 
     // Update is called once per frame

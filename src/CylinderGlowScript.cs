@@ -54,5 +54,6 @@ public class CylinderGlowScript : MonoBehaviour {
 
     void RevertToBasicMaterial()
     {
+        renderer.material = basicMaterial;
     }
 }

@@ -65,7 +65,8 @@ namespace UnityEngine
 
         public Material sharedMaterial { get { return shared; } set { shared = value; own = null; } }
 
-        // The renderer's own copy of its material, made on first use, as in Unity.
+        // The renderer's own copy of its material, made on first use after each assignment, as in
+        // Unity.
         public Material material
         {
             get
@@ -73,7 +74,7 @@ namespace UnityEngine
                 if (own == null) shared = own = shared == null ? new Material("Default-Material") : new Material(shared);
                 return own;
             }
-            set { shared = own = value; }
+            set { shared = value; own = null; }
         }
     }
 
