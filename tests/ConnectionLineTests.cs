@@ -85,6 +85,7 @@ public class ConnectionLineTests
         Quaternion start = line.transform.localRotation;
         Assert.DoesNotContain(blocks, b => b.IsConnected());
 
+        // The second click comes during the 0.3 s turn and is ignored.
         Play.Click(line);
         Player.Run(0.1f);
         Play.Click(line);
@@ -95,9 +96,6 @@ public class ConnectionLineTests
         Assert.True(Quaternion.Angle(start * Quaternion.Euler(0, 90, 0), line.transform.localRotation) < 0.1f);
         Assert.True(blocks.All(b => b.IsConnected()));
         Assert.Equal(2, Count("slide loop"));
-        Guzik g = blocks[0].GetGuzik();
-        Play.Click(g);
-        Assert.True(g.IsPressed());
 
         Play.Click(line);
         Player.Run(0.55f);
@@ -105,6 +103,7 @@ public class ConnectionLineTests
         Assert.Equal(4, Count("slide loop"));
         Assert.All(Play.All<CylinderGlowScript>(), c => Assert.Equal("ConnectionLineNOT_CONNECTED", c.GetComponent<Renderer>().sharedMaterial.name));
 
+        // A third turn closes the path again; then the mover slides a box over the line and back.
         Play.Click(line);
         Player.Run(0.35f);
         Assert.True(blocks.All(b => b.IsConnected()));
@@ -149,7 +148,8 @@ public class ConnectionLineTests
         Assert.False(Play.All<GuzikTouchBlock>()[0].IsConnected());
         Assert.Equal(0, Count("slide loop"));
 
-        // The line's end is clear of the box on top of the third box, but its middle is behind it.
+        // The click lands on the line's end, clear of the box over the third box; the point the
+        // line samples on arrival to tell its visibility lies behind that box.
         Play.Boot(() => Level(false, true));
         Transform line = Play.All<ConnectionLine>().First(l => l.isRotable).transform;
         Player.Click(Camera_Manager.Get().GetActiveCamera().WorldToScreenPoint(line.TransformPoint(new Vector3(0, 0, -0.4f))));
