@@ -502,10 +502,7 @@ public class FeatureArrowManager : MonoBehaviour
                                         else if (lastTouchedArrow.GetSkip() == 2)
                                         {
                                             gTemp = hitList[i].hit.transform.GetComponentInParent<GuzikArrow>();
-                                            // This compares an instance ID with a GuzikArrow
-                                            // object, so the comparison is always false and the
-                                            // else branch decides.
-                                            if (gTemp.GetInstanceID().Equals(guzikPressed))
+                                            if (gTemp.GetInstanceID().Equals(guzikPressed.GetInstanceID()))
                                             {
                                                 break;
                                             }
