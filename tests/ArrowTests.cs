@@ -110,7 +110,7 @@ public class ArrowTests
 
         // The other circuit clears this one; a starting arrow restarts rather than undoes.
         Click(b[1]);
-        Assert.Equal("000" + "01", Pressed(a) + Pressed(b));
+        Assert.Equal("00001", Pressed(a) + Pressed(b));
         Click(b[0], b[0]);
         Assert.Equal("10", Pressed(b));
         Click(b[1]);
