@@ -389,8 +389,8 @@ public class Guzik : MonoBehaviour, ITouchable
     }
 
     /// <summary>
-    /// Returns the slide target (-0.4) so callers can reuse it; the slide runs only on the first
-    /// call.
+    /// Returns the press time (0.4 s, the size of the -0.4 slide) that callers keep the button
+    /// down for; the slide runs only on the first call.
     /// </summary>
     public float PressForever()
     {
@@ -403,7 +403,7 @@ public class Guzik : MonoBehaviour, ITouchable
             buttonElements.DOLocalMoveX(animationDuration, 0.1f);
         }
 
-        return animationDuration;
+        return -animationDuration;
     }
 
     public void UnPressForever()
