@@ -50,7 +50,7 @@ public static class Scenes
         return script;
     }
 
-    static GameObject Child(Transform parent, string name)
+    public static GameObject Child(Transform parent, string name)
     {
         GameObject go = new GameObject(name);
         go.transform.SetParent(parent, false);

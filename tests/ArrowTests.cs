@@ -4,28 +4,21 @@ using Xunit;
 
 public class ArrowTests
 {
-    static GameObject Child(Transform parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        return go;
-    }
-
     // An arrow button pointing along its up: its raycast point (kept inside the touch detector, so
     // a click's OnMouseDown does not reach it), the last-touched sprite and the starting sprite.
     static GuzikArrow Arrow(Transform box, Scenes.Face face, EGuzikArrowType type = EGuzikArrowType.CIRCLE_ONE)
     {
         GuzikArrow arrow = Scenes.Button<GuzikArrow>(box, face);
         arrow.arrowType = type;
-        GameObject point = Child(arrow.transform, "RaycastPoint");
+        GameObject point = Scenes.Child(arrow.transform, "RaycastPoint");
         point.tag = "EdgeDetectorRaycastPoint";
         point.transform.localPosition = new Vector3(0.1f, 0, 0);
         point.AddComponent<BoxCollider>().size = new Vector3(1, 0.4f, 0.4f);
         point.AddComponent<EdgeDetectorRaycastPoint>();
-        GameObject last = Child(arrow.transform.Find("ButtonElements"), "LastTouchedArrow");
+        GameObject last = Scenes.Child(arrow.transform.Find("ButtonElements"), "LastTouchedArrow");
         last.AddComponent<SpriteRenderer>();
         last.AddComponent<LastTouchedArrow>();
-        Child(arrow.transform, "Cylinder").AddComponent<SpriteRenderer>();
+        Scenes.Child(arrow.transform, "Cylinder").AddComponent<SpriteRenderer>();
         return arrow;
     }
 
@@ -38,7 +31,7 @@ public class ArrowTests
     // An edge detector node on the box's right edge at height y (top 0.52, bottom -0.52).
     static void Node(Transform box, float y)
     {
-        GameObject node = Child(box, "EdgeDetectorNode");
+        GameObject node = Scenes.Child(box, "EdgeDetectorNode");
         node.tag = node.name;
         node.layer = LayerMask.NameToLayer(node.name);
         node.transform.localPosition = new Vector3(0.52f, y, 0);

@@ -7,8 +7,7 @@ public class ConnectionLineTests
 {
     static GameObject Child(GameObject parent, string name, Vector3 localPosition)
     {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
+        GameObject go = Scenes.Child(parent.transform, name);
         go.transform.localPosition = localPosition;
         return go;
     }
