@@ -125,8 +125,8 @@ public class BoxScript : MonoBehaviour {
     void Start () {
 
         // SwitchBlackAndWhite reads both materials, so Start must have run before any switch.
-        materialBoxDark = Resources.Load("Assets/Materials/boxoBlack.mat", typeof(Material)) as Material;
-        materialBoxWhite= Resources.Load("Assets/Materials/boxo.mat", typeof(Material)) as Material;
+        materialBoxDark = Resources.Load("Materials/boxoBlack", typeof(Material)) as Material;
+        materialBoxWhite= Resources.Load("Materials/boxo", typeof(Material)) as Material;
 
         BoxCollider bc = GetComponent<BoxCollider>();
     }
