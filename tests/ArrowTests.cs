@@ -51,15 +51,6 @@ public class ArrowTests
 
     static bool Solved() { return SolutionManager.Get().IsFeatureSolved(EFeatureType.ARROW); }
 
-    static bool Blinks(string hex)
-    {
-        for (int i = 0; i < 30; i++, Player.Frame())
-        {
-            if (Camera_Manager.Get().GetActiveCamera().backgroundColor == ColorHelper.hexToColor(hex)) return true;
-        }
-        return false;
-    }
-
     [Fact]
     public void ArrowsPressedInAChainSolveTheCircuitAndTheFeature()
     {
@@ -95,7 +86,7 @@ public class ArrowTests
 
         Click(a[0], a[2]);
         Assert.Equal("001", Pressed(a));
-        Assert.True(Blinks("efb4b4"));
+        Assert.InRange(Play.FramesUntilBackground(ColorHelper.hexToColor("efb4b4")), 0, 29);
         Click(a[0], a[1], a[1]);
         Assert.Equal("100", Pressed(a));
         Click(a[1]);

@@ -51,17 +51,6 @@ public class ClickTests
         Assert.True(direct.GetGuzik().IsPressed());
     }
 
-    // Frames until the camera's background is the colour, or -1 after a second.
-    static int FramesUntil(Color color)
-    {
-        for (int i = 0; i < 60; i++)
-        {
-            if (Background() == color) return i;
-            Player.Frame();
-        }
-        return -1;
-    }
-
     [Fact]
     public void CameraBlinksOnSuccessAndError()
     {
@@ -71,14 +60,14 @@ public class ClickTests
 
         Play.Click(g[0]);
         Play.Click(g[2]);
-        Assert.InRange(FramesUntil(ColorHelper.hexToColor("efb4b4")), 4, 6);
+        Assert.InRange(Play.FramesUntilBackground(ColorHelper.hexToColor("efb4b4")), 4, 6);
         Play.Click(g[3]);
-        Assert.InRange(FramesUntil(original), 11, 13);
+        Assert.InRange(Play.FramesUntilBackground(original), 11, 13);
 
         Play.Click(g[0]);
-        Assert.InRange(FramesUntil(ColorHelper.hexToColor("CACACA00")), 4, 6);
+        Assert.InRange(Play.FramesUntilBackground(ColorHelper.hexToColor("CACACA00")), 4, 6);
         Play.Click(g[1]);
-        Assert.InRange(FramesUntil(original), 23, 25);
+        Assert.InRange(Play.FramesUntilBackground(original), 23, 25);
     }
 
     [Fact]

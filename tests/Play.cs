@@ -37,5 +37,15 @@ public static class Play
         Player.Click(Camera_Manager.Get().GetActiveCamera().WorldToScreenPoint(target.transform.position));
     }
 
+    // Frames until the active camera's background is the colour, or -1 after a second.
+    public static int FramesUntilBackground(Color color)
+    {
+        for (int i = 0; i < 60; i++, Player.Frame())
+        {
+            if (Camera_Manager.Get().GetActiveCamera().backgroundColor == color) return i;
+        }
+        return -1;
+    }
+
     public static bool Played(string sound) { return DarkTonic.MasterAudio.MasterAudio.PlayedSounds.Contains(sound); }
 }

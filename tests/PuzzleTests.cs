@@ -51,16 +51,6 @@ public class PuzzleTests
 
     static bool Solved(EFeatureType feature) { return SolutionManager.Get().IsFeatureSolved(feature); }
 
-    // True when the camera's background reaches the colour within ten frames.
-    static bool Blinks(string hex)
-    {
-        for (int i = 0; i < 10; i++, Player.Frame())
-        {
-            if (Camera_Manager.Get().GetActiveCamera().backgroundColor == ColorHelper.hexToColor(hex)) return true;
-        }
-        return false;
-    }
-
     [Fact]
     public void OrderButtonsArePressedInRisingOrder()
     {
@@ -69,7 +59,7 @@ public class PuzzleTests
 
         Click(g, 1, 0);
         Assert.Equal(new[] { true, false, false }, Pressed(g));
-        Assert.True(Blinks("efb4b4"));
+        Assert.InRange(Play.FramesUntilBackground(ColorHelper.hexToColor("efb4b4")), 0, 9);
         Click(g, 1, 2);
         Assert.Equal(new[] { true, true, true }, Pressed(g));
         Assert.True(Play.Played("closedline1"));
