@@ -91,11 +91,11 @@ namespace UnityEngine
             foreach (Transform child in t.children) CollectUnawoken(child, found);
         }
 
-        internal static bool Send(Component c, string message, object argument = null)
+        internal static void Send(Component c, string message, object argument = null)
         {
-            if (!(c is MonoBehaviour)) return false;
+            if (!(c is MonoBehaviour)) return;
             MethodInfo m = FindMessage(c.GetType(), message);
-            if (m == null) return false;
+            if (m == null) return;
             try
             {
                 object result = m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { argument });
@@ -105,7 +105,6 @@ namespace UnityEngine
             {
                 Debug.LogException(e.InnerException);
             }
-            return true;
         }
 
         static MethodInfo FindMessage(Type type, string message)

@@ -153,8 +153,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>() { return components.FindAll(c => c is T).ConvertAll(c => (T)(object)c).ToArray(); }
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             T[] all = GetComponentsInChildren<T>(includeInactive);
@@ -202,7 +200,6 @@ namespace UnityEngine
         public bool CompareTag(string value) { return owner.CompareTag(value); }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
-        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }

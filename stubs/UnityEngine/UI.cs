@@ -14,10 +14,7 @@ namespace UnityEngine.UI
 
     public class Image : Graphic { }
 
-    public class Text : Graphic
-    {
-        public string text = "";
-    }
+    public class Text : Graphic { }
 
     public class Button : Behaviour
     {
