@@ -68,7 +68,7 @@ public static class Scenes
         camera.tag = "Cam_1";
         camera.AddComponent<Camera>();
         camera.AddComponent<Camera_Manager>();
-        camera.transform.position = new Vector3(0, 0.169f, -0.986f) * 20;
+        camera.transform.position = new Vector3(0, 0.169f, -0.986f) * 100;
         camera.transform.rotation = Quaternion.Euler(9.73f, 0, 0);
 
         GameObject managers = new GameObject("Managers");

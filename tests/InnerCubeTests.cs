@@ -244,8 +244,8 @@ public class InnerCubeTests
     [Fact]
     public void LevelAnimatorsFlyTheParsInAndOutAndTheLastToLeaveLoadsTheNextLevel()
     {
-        Vector3 placed1 = Vector3.zero, placed2 = Vector3.zero, from = Vector3.zero, to = Vector3.zero;
-        Transform par1 = null, par2 = null;
+        Vector3 placed1 = Vector3.zero, placed2 = Vector3.zero, placed3 = Vector3.zero, from = Vector3.zero, to = Vector3.zero;
+        Transform par1 = null, par2 = null, par3 = null;
         Play.Scenes(() =>
         {
             Transform root = Scenes.Skeleton();
@@ -254,8 +254,15 @@ public class InnerCubeTests
             second.overrideStartingPosition = true;
             second.finishDelay = 1;
             par2 = second.transform.parent;
+            // The third comes in turned 90 about X, after a start delay.
+            LevelAnimator third = Par(root, new Vector3(0, 0, -2), Vector3.zero, Vector3.zero);
+            third.overrideAnimation = true;
+            third.rotationAmountStartOverride = 90;
+            third.startDelay = 0.4f;
+            par3 = third.transform.parent;
             placed1 = par1.position;
             placed2 = par2.position;
+            placed3 = par3.position;
             from = second.GetComponentInChildren<LevelAnimatorStartingPosition>().transform.position;
             to = second.GetComponentInChildren<LevelAnimatorFinishPosition>().transform.position;
         }, () => Scenes.ShapeLevel(EGuzikShapeType.CIRCLE));
@@ -265,15 +272,21 @@ public class InnerCubeTests
         Assert.True(Near(par1.position, placed1 + new Vector3(0, 9, 0)));
         Assert.True(Near(par2.position, from));
         Assert.True(Near(root.position, Vector3.zero));
+        Assert.True(Quaternion.Angle(root.rotation, par3.rotation) < 0.1f);
+        Player.Run(0.4f);
+        Assert.Equal(90, Quaternion.Angle(root.rotation, par3.rotation), 0);
 
-        Player.Run(3.3f);
+        Player.Run(3.2f);
         Assert.False(FloatingAnimation.Get().IsAnimatingLevelInOut());
         Assert.True(Near(par1.position, placed1));
         Assert.True(Near(par2.position, placed2));
         Assert.True(Quaternion.Angle(root.rotation, par1.rotation) < 0.1f);
+        Assert.True(Near(par3.position, placed3));
+        Assert.True(Quaternion.Angle(root.rotation, par3.rotation) < 0.1f);
 
         Play.Click(par1.GetComponentInChildren<Guzik>());
         Play.Click(par2.GetComponentInChildren<Guzik>());
+        Play.Click(par3.GetComponentInChildren<Guzik>());
         Assert.True(SolutionManager.Get().IsLevelComplete());
         float y = par1.position.y;
         Player.Run(3.4f);
@@ -281,7 +294,7 @@ public class InnerCubeTests
         Assert.Equal(1, Play.Scene);
         Player.Run(0.75f);
         Assert.True(Near(par2.position, to));
-        Player.Run(0.15f);
+        Player.Run(0.2f);
         Assert.Equal(2, Play.Scene);
     }
 }

@@ -50,7 +50,7 @@ namespace DG.Tweening
 
         internal float Eased(float position)
         {
-            float t = duration > 0 ? Math.Clamp(position / duration, 0, 1) : 1;
+            float t = duration > 0 ? Math.Clamp(position / duration, 0, 1) : started ? 1 : 0;
             return DOTween.Evaluate(ease, t, overshoot);
         }
 
@@ -213,14 +213,14 @@ namespace DG.Tweening
             return t;
         }
 
-        // A zero-duration tween applied at its creation goes back and waits for its delay.
+        // A zero-duration tween applied at its creation goes back to its start and waits for its delay.
         public static T SetDelay<T>(this T t, float delay) where T : Tween
         {
             if (t == null) return t;
             if (delay > 0 && t.started && t.elapsed == 0)
             {
-                t.Goto(0);
                 t.started = false;
+                t.Goto(0);
             }
             t.delay = delay;
             return t;
