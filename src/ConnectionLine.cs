@@ -397,8 +397,11 @@ public class ConnectionLine : MonoBehaviour, ITouchable
 
                 if (nodes[i].GetConnectionLineParent().IsTerminator())
                 {
-                    guzikTouchBlock.SetIsConnected(true);
-                    guzikTouchBlock.SetBlockModeTo(false);
+                    if (guzikTouchBlock != null)
+                    {
+                        guzikTouchBlock.SetIsConnected(true);
+                        guzikTouchBlock.SetBlockModeTo(false);
+                    }
 
                     GlowLines();
                 }

@@ -26,7 +26,7 @@ public class EdgeDetectorNode : MonoBehaviour
     public void CheckIsFree()
     {
         bool freeState = true;
-        Collider[] hitColliders = Physics.OverlapBox(transform.position, collider.size, transform.rotation,edgeLayer.value);
+        Collider[] hitColliders = Physics.OverlapBox(transform.position, collider.size / 2, transform.rotation,edgeLayer.value);
         for (int i = 0; i < hitColliders.Length; i++)
         {
             if (hitColliders[i].transform.CompareTag("EdgeDetectorNode"))

@@ -143,9 +143,9 @@ public class FeatureMathManager : MonoBehaviour {
     public void HandleGuzikClick(MathObject mathObj,GuzikMath guzik)
     {
 
-        // Clicking the last pressed tile again undoes one step. lastGuzik is kept even when the
-        // lists become empty.
-        if (lastGuzik == guzik && guzik.GetGuzik().IsPressed())
+        // Clicking the last pressed tile again undoes one step while it is still in the chain; a
+        // refused sign that is still flashing is refused again, like any other pressed tile.
+        if (lastGuzik == guzik && guzik.GetGuzik().IsPressed() && inProgress.Contains(guzik))
         {
             guzik.GetGuzik().PressThis();
             RemoveLastFromLists();
@@ -155,7 +155,7 @@ public class FeatureMathManager : MonoBehaviour {
             }
             return;
         } else
-        if (lastGuzik != guzik && guzik.GetGuzik().IsPressed())
+        if (guzik.GetGuzik().IsPressed())
         {
             MasterAudio.PlaySound("collapse multi", 0.5f);
             return;

@@ -474,8 +474,8 @@ public class Guzik : MonoBehaviour, ITouchable
         {
             MasterAudio.PlaySound("sfx_weapon_charge");
 
-            // Scale x flattens to 0.07 pressed and 0.35 unpressed; the value is kept so activation
-            // restores it.
+            // Scale x is 0.07 pressed and the base scale's x unpressed; the value is kept so
+            // activation restores it.
             transform.localScale = new Vector3(0.07f, originalScale.y, originalScale.z);
             activeInInnerCubeScale = transform.localScale;
 
@@ -487,7 +487,7 @@ public class Guzik : MonoBehaviour, ITouchable
         {
             MasterAudio.PlaySound("sfx_weapon_charge_back", 1, 0.5f);
 
-            transform.localScale = new Vector3(0.35f, originalScale.y, originalScale.z);
+            transform.localScale = originalScale;
             activeInInnerCubeScale = transform.localScale;
 
             if (!dontHandleTouchBlock && touchBlock != null && !touchBlock.IsConnected())

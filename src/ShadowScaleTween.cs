@@ -5,6 +5,7 @@ using DG.Tweening;
 public class ShadowScaleTween : MonoBehaviour {
 
     private Vector3 myscale;
+    private Sequence scalSequence;
 
 	// Use this for initialization
 	void Start () {
@@ -19,7 +20,9 @@ public class ShadowScaleTween : MonoBehaviour {
 
     void scale()
     {
-        Sequence scalSequence = DOTween.Sequence();
+        // Every level animator scales in, so an earlier pulse is replaced rather than doubled.
+        scalSequence.Kill();
+        scalSequence = DOTween.Sequence();
         scalSequence.SetEase(Ease.Linear);
         scalSequence.SetLoops(-1);
         // Pulses 0.1 below full size on each axis and back, 10 s a cycle, repeating until killed.
@@ -28,7 +31,8 @@ public class ShadowScaleTween : MonoBehaviour {
     }
 
     public void EndAnimation() {
-        // Ends at 0.01 rather than zero, then deactivates the object.
+        // Stops the pulse, ends at 0.01 rather than zero, then deactivates the object.
+        scalSequence.Kill();
         transform.DOScale(0.01f, 2.5f).OnComplete(OnScaleOutComplete);
     }
 

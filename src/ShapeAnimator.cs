@@ -48,6 +48,8 @@ public class ShapeAnimator : MonoBehaviour
 
     bool isLooop;
 
+    bool isAnimating;
+
     void Awake()
     {
     	startPosition = GetComponentInChildren<ShapeAnimatorStartPosition>();
@@ -143,6 +145,8 @@ public class ShapeAnimator : MonoBehaviour
     
     public void HandleOnClick()
     {
+        if (isAnimating) return;
+
         switch(animationType)
         {
             case EAnimationType.MOVE:
@@ -170,6 +174,7 @@ public class ShapeAnimator : MonoBehaviour
             Vector3 finishVector = finishPosition.transform.position;
             if (isReverse) finishVector = startPosition.transform.position;
 
+            isAnimating = true;
             transform.DOMove(finishVector, 0.3f).OnComplete(OnMoveComplete);
     }
 
@@ -178,6 +183,7 @@ public class ShapeAnimator : MonoBehaviour
             pivot.transform.parent = transformToAnimate.parent;
             transformToAnimate.parent = pivot.transform;
 
+            isAnimating = true;
             pivot.transform.DOLocalRotateQuaternion(pivot.transform.localRotation * Quaternion.Euler(GetRotationVector()), 0.3f).OnComplete(()=>{
                 OnRotateComplete(isMoveAndRotate);
             });
@@ -195,6 +201,7 @@ public class ShapeAnimator : MonoBehaviour
     /// </summary>
     void OnMoveComplete()
     {
+        isAnimating = false;
         isReverse = !isReverse;
         reverseDirection = reverseDirection * -1;
 
@@ -214,6 +221,7 @@ public class ShapeAnimator : MonoBehaviour
     /// </summary>
     void OnRotateComplete(bool isMoveAndRotate)
     {
+        isAnimating = false;
         if(!isMoveAndRotate)
         {
             isReverse = !isReverse;

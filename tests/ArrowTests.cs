@@ -135,6 +135,8 @@ public class ArrowTests
             Node(low, 0.52f);
             Node(high, -0.52f);
             Node(high, 0.52f);
+            // A node just above the free one and clear of it leaves it free.
+            Node(high, 0.64f);
         });
 
         Click(a);

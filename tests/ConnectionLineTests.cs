@@ -54,8 +54,8 @@ public class ConnectionLineTests
     // Button G on the top face of the first box of a row of three, at the end of a fixed terminator
     // line; a rotatable line on the middle box lies across the row. The full level adds G2 and its
     // terminator on the third box, and a box above and behind the middle one with a mover button
-    // on top that slides it over the line.
-    static void Level(bool full, bool cover)
+    // on top that slides it over the line. Returns the third box.
+    static Transform Level(bool full, bool cover)
     {
         Transform root = Scenes.Skeleton();
         Transform a = Scenes.Box(root, new Vector3(-1, 0, 0)), b = Scenes.Box(root, Vector3.zero), c = Scenes.Box(root, new Vector3(1, 0, 0));
@@ -63,12 +63,13 @@ public class ConnectionLineTests
         Line(a, 90, false, 0.5f);
         Line(b, 0, true, -0.5f, 0.5f);
         if (cover) Scenes.Box(root, new Vector3(1, 1, 0));
-        if (!full) return;
+        if (!full) return c;
         BlockedButton(c);
         Line(c, 90, false, -0.5f);
         GameObject mover = Child(Child(Scenes.Box(root, new Vector3(0, 1, 1)).gameObject, "Holder", Vector3.zero), "Mover", new Vector3(0, 0.5f, 0));
         Child(mover, "Lever", Vector3.zero);
         mover.AddComponent<MoverButton>();
+        return c;
     }
 
     static void Level() { Level(true, false); }
@@ -135,6 +136,19 @@ public class ConnectionLineTests
         Player.Run(0.35f);
         Play.Click(g);
         Assert.True(g.IsPressed());
+
+        // A closed path whose other terminator has no button unblocks this one all the same, and
+        // the line turns again.
+        Play.Boot(() => Line(Level(false, false), 90, false, -0.5f));
+        g = Play.All<GuzikTouchBlock>()[0].GetGuzik();
+        ConnectionLine line = Play.All<ConnectionLine>().First(l => l.isRotable);
+        Play.Click(line);
+        Player.Run(0.35f);
+        Play.Click(g);
+        Assert.True(g.IsPressed());
+        Play.Click(line);
+        Player.Run(0.35f);
+        Assert.Equal(2, Count("rotate_left"));
     }
 
     [Fact]

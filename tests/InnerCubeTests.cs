@@ -203,7 +203,7 @@ public class InnerCubeTests
     {
         GuzikInnerCubePress s1 = null, s2 = null;
         ShapeAnimator move = null;
-        Vector3 start = Vector3.zero;
+        Vector3 start = Vector3.zero, finish = Vector3.zero;
         Play.Boot(() =>
         {
             Transform root = Scenes.Skeleton();
@@ -215,16 +215,27 @@ public class InnerCubeTests
             s2.shapeAnimators.Add(move);
             Entangle(s1, s2);
             start = move.transform.position;
+            finish = move.GetComponentInChildren<ShapeAnimatorFinishPosition>().transform.position;
         });
         Transform shape = move.transform.parent;
         Play.Click(s1);
         Player.Run(0.5f);
         Assert.True(s1.GetGuzik().IsPressed());
-        Assert.False(Near(shape.position, start));
+        Assert.True(Near(shape.position, finish));
         Play.Click(s2);
         Player.Run(0.35f);
         Assert.True(s2.GetGuzik().IsPressed());
         Assert.False(s1.GetGuzik().IsPressed());
+        Assert.True(Near(shape.position, start));
+
+        // A press while the shape still moves leaves that move alone, and the next press returns.
+        Play.Click(s1);
+        Player.Run(0.1f);
+        Play.Click(s2);
+        Player.Run(0.35f);
+        Assert.True(Near(shape.position, finish));
+        Play.Click(s1);
+        Player.Run(0.35f);
         Assert.True(Near(shape.position, start));
     }
 
@@ -289,8 +300,10 @@ public class InnerCubeTests
         Play.Click(par3.GetComponentInChildren<Guzik>());
         Assert.True(SolutionManager.Get().IsLevelComplete());
         float y = par1.position.y;
+        Transform shadow = Object.FindObjectOfType<ShadowScaleTween>().transform;
         Player.Run(3.4f);
         Assert.Equal(y + 10, par1.position.y, 1);
+        Assert.Equal(0.01f, shadow.localScale.x, 3);
         Assert.Equal(1, Play.Scene);
         Player.Run(0.75f);
         Assert.True(Near(par2.position, to));

@@ -127,7 +127,8 @@ public class PuzzleTests
         Play.Boot(Row(Number(3), Op(Sign.Plus), Number(4), Op(Sign.Equals), Number(7), Number(8)));
         Guzik[] g = Buttons();
 
-        Click(g, 1);
+        // A second click while the sign flashes is refused too.
+        Click(g, 1, 1);
         Assert.True(g[1].IsPressed());
         Assert.True(Play.Played("collapse multi"));
         Player.Run(0.1f);

@@ -270,6 +270,11 @@ namespace DG.Tweening
         {
             if (t != null) t.paused = !t.paused;
         }
+
+        public static void Kill(this Tween t, bool complete = false)
+        {
+            if (t != null) DOTween.Kill(x => x == t);
+        }
     }
 
     public static class ShortcutExtensions
