@@ -27,8 +27,8 @@ public class BootstrapScript : MonoBehaviour
         int prefernceLevel = SceneManager.GetActiveScene ().buildIndex + 1;
 
         // A stored last_level above 0 overrides the default; missing keys read as 0.
-        if (PlayerPrefs.GetInt ("last_level") > 0) {
-            prefernceLevel = PlayerPrefs.GetInt ("last_level");
+        if (PlayerPrefs.GetInt (PrefsConfig.LAST_LEVEL) > 0) {
+            prefernceLevel = PlayerPrefs.GetInt (PrefsConfig.LAST_LEVEL);
         }
 
         SceneManager.LoadScene (prefernceLevel);

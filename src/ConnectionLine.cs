@@ -85,7 +85,7 @@ public class ConnectionLine : MonoBehaviour, ITouchable
 
         for (int i = 0; i < hits.Length; i++)
         {
-            if (hits[i].transform.CompareTag("Box"))
+            if (hits[i].transform.CompareTag(LayersAndTags.Tag.BOX))
             {
                 float tempDistance = Vector3.Distance(hits[i].transform.position, Camera_Manager.Get().GetActiveCamera().transform.position);
 
@@ -196,7 +196,7 @@ public class ConnectionLine : MonoBehaviour, ITouchable
 
             for (int i = 0; i < hitColliders.Length; i++)
             {
-                if (hitColliders[i].transform.CompareTag("Guzik"))
+                if (hitColliders[i].transform.CompareTag(LayersAndTags.Tag.GUZIK))
                 {
                     if (!hitColliders[i].transform.GetInstanceID().Equals(transform.GetInstanceID()))
                     {

@@ -67,7 +67,7 @@ public class ConnectionLineNode : MonoBehaviour {
 
         // Turns the named layer into a bit mask, so the OverlapBox below only sees nodes on that
         // layer.
-        connectionNodeLayer =  1 << LayerMask.NameToLayer("ConnectionLineNode");
+        connectionNodeLayer =  1 << LayerMask.NameToLayer(LayersAndTags.Layer.CONNECTION_LINE_NODE);
 
         CheckIsConnected();
     }
@@ -102,7 +102,7 @@ public class ConnectionLineNode : MonoBehaviour {
          
         for (int i = 0; i < hitColliders.Length; i++)
         {
-            if (hitColliders[i].transform.CompareTag("ConnectionLineNode"))
+            if (hitColliders[i].transform.CompareTag(LayersAndTags.Tag.CONNECTION_LINE_NODE))
             {
                 if (!hitColliders[i].transform.GetInstanceID().Equals(transform.GetInstanceID()))
                 {

@@ -17,7 +17,7 @@ public class ConnectionLineVisibilityCheck : MonoBehaviour {
 
     private void OnTriggerEnter(Collider collider)
     {
-        if (collider.transform.CompareTag("Box"))
+        if (collider.transform.CompareTag(LayersAndTags.Tag.BOX))
         {
             connectionLineParent.HandleVisibilityChange(false);
         }
@@ -25,7 +25,7 @@ public class ConnectionLineVisibilityCheck : MonoBehaviour {
 
     private void OnTriggerExit(Collider collider)
     {
-        if (collider.transform.CompareTag("Box"))
+        if (collider.transform.CompareTag(LayersAndTags.Tag.BOX))
         {
             connectionLineParent.HandleVisibilityChange(true);
         }

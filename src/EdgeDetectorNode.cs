@@ -14,7 +14,7 @@ public class EdgeDetectorNode : MonoBehaviour
     void Start ()
     {
         // Replaces any inspector value with only this layer's bit.
-        edgeLayer = 1 << LayerMask.NameToLayer("EdgeDetectorNode");
+        edgeLayer = 1 << LayerMask.NameToLayer(LayersAndTags.Layer.EDGE_DETECTOR_NODE);
         CheckIsFree();
     }
 	
@@ -29,7 +29,7 @@ public class EdgeDetectorNode : MonoBehaviour
         Collider[] hitColliders = Physics.OverlapBox(transform.position, collider.size / 2, transform.rotation,edgeLayer.value);
         for (int i = 0; i < hitColliders.Length; i++)
         {
-            if (hitColliders[i].transform.CompareTag("EdgeDetectorNode"))
+            if (hitColliders[i].transform.CompareTag(LayersAndTags.Tag.EDGE_DETECTOR_NODE))
             {
                 // This node's own collider is always inside its own box, so it is skipped by
                 // instance ID. Only another node makes the spot taken.

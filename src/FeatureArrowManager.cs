@@ -243,7 +243,7 @@ public class FeatureArrowManager : MonoBehaviour
         float distanceBox = 400;
         for (int i = 0; i < hits.Length; i++)
         {
-            if (hits[i].transform.CompareTag("Box"))
+            if (hits[i].transform.CompareTag(LayersAndTags.Tag.BOX))
             {
                 if (hits[i].distance < distanceBox)
                 {
@@ -259,7 +259,7 @@ public class FeatureArrowManager : MonoBehaviour
 
         for (int i = 0; i < hits.Length; i++)
         {
-            if (hits[i].transform.CompareTag("EdgeDetectorNode"))
+            if (hits[i].transform.CompareTag(LayersAndTags.Tag.EDGE_DETECTOR_NODE))
             {
                 // Only edge nodes farther than 0.2 units count, which keeps the node the ray
                 // starts on from being taken as the next turn; with no box hit the cap stays at
@@ -306,7 +306,7 @@ public class FeatureArrowManager : MonoBehaviour
 
         for (int i = 0; i < hitList.Count; i++)
         {
-            if (hitList[i].hit.transform.CompareTag("EdgeDetectorRaycastPoint"))
+            if (hitList[i].hit.transform.CompareTag(LayersAndTags.Tag.EDGE_DETECTOR_RAYCAST_POINT))
             {
                 GuzikArrow isArrowOfCurrentPuzzle = hitList[i].hit.transform.GetComponentInParent<GuzikArrow>();
 

@@ -167,7 +167,7 @@ public class Guzik : MonoBehaviour, ITouchable
 
 		RaycastHit[] hits = Physics.RaycastAll(Camera_Manager.Get().GetActiveCamera().transform.position, innerGuzikCalc - Camera_Manager.Get().GetActiveCamera().transform.position, 200);
         for (int i = 0; i < hits.Length; i++) {
-            if (hits[i].transform.CompareTag("Box")) {
+            if (hits[i].transform.CompareTag(LayersAndTags.Tag.BOX)) {
                 float bb = Vector3.Distance(hits[i].transform.position, Camera_Manager.Get().GetActiveCamera().transform.position);
                 if (bb < minBoxDistance) {
                     minBoxDistance = bb;
@@ -231,7 +231,7 @@ public class Guzik : MonoBehaviour, ITouchable
 
     void Awake()
     {
-        tag = "Guzik";
+        tag = LayersAndTags.Tag.GUZIK;
         // Snaps local position to one decimal so ray checks against box faces line up.
         transform.localPosition = new Vector3(MathHelper.Round(transform.localPosition.x, 1), MathHelper.Round(transform.localPosition.y, 1), MathHelper.Round(transform.localPosition.z, 1));
 
@@ -283,7 +283,7 @@ public class Guzik : MonoBehaviour, ITouchable
         BoxScript minBox = null;
         for (int i = 0; i < hits.Length; i++)
         {
-            if (hits[i].transform.CompareTag("Box"))
+            if (hits[i].transform.CompareTag(LayersAndTags.Tag.BOX))
             {
                 //found box
                 if (hits[i].distance < min)
@@ -344,7 +344,7 @@ public class Guzik : MonoBehaviour, ITouchable
         BoxScript minBox = null;
         for (int i = 0; i < hits.Length; i++)
         {
-            if (hits[i].transform.CompareTag("Box"))
+            if (hits[i].transform.CompareTag(LayersAndTags.Tag.BOX))
             {
                 //found box
                 if (hits[i].distance < min)

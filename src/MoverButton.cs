@@ -44,7 +44,7 @@ public class MoverButton : MonoBehaviour, ITouchable
 
     for (int i = 0; i < hits.Length; i++)
     {
-      if (hits[i].transform.CompareTag("Box"))
+      if (hits[i].transform.CompareTag(LayersAndTags.Tag.BOX))
       {
         // Measures to the box's pivot, not to the hit point, so a box whose centre lies beyond the
         // button does not hide it.

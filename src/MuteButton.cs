@@ -18,7 +18,7 @@ public class MuteButton : MonoBehaviour
   void Awake()
   {
     // Applied in Awake, so the saved state holds before any Start plays sound.
-    isMute = PlayerPrefs.GetInt("mute_state", 0) == 1;
+    isMute = PlayerPrefs.GetInt(PrefsConfig.MUTE_STATE, 0) == 1;
     if (isMute)
     { MasterAudio.MuteBus("sfx"); }
     else
@@ -58,14 +58,14 @@ public class MuteButton : MonoBehaviour
   {
     if (isMute)
     {
-      PlayerPrefs.SetInt("mute_state", 0);
+      PlayerPrefs.SetInt(PrefsConfig.MUTE_STATE, 0);
       isMute = false;
       MasterAudio.UnmuteBus("sfx");
       image.DOFade(1, 0.2f);
     }
     else
     {
-      PlayerPrefs.SetInt("mute_state", 1);
+      PlayerPrefs.SetInt(PrefsConfig.MUTE_STATE, 1);
       isMute = true;
       MasterAudio.MuteBus("sfx");
       image.DOFade(muteAlpha, 0.2f);

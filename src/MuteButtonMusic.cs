@@ -18,7 +18,7 @@ public class MuteButtonMusic : MonoBehaviour
   void Awake()
   {
     // Applied in Awake, so the saved state holds before any Start begins playing.
-    isMute = PlayerPrefs.GetInt("mute_state_music", 0) == 1;
+    isMute = PlayerPrefs.GetInt(PrefsConfig.MUTE_STATE_MUSIC, 0) == 1;
     if (isMute)
     {MasterAudio.MutePlaylist();}
     else
@@ -58,14 +58,14 @@ public class MuteButtonMusic : MonoBehaviour
   {
     if (isMute)
     {
-      PlayerPrefs.SetInt("mute_state_music", 0);
+      PlayerPrefs.SetInt(PrefsConfig.MUTE_STATE_MUSIC, 0);
       isMute = false;
       MasterAudio.UnmutePlaylist();
       image.DOFade(1, 0.2f);
     }
     else
     {
-      PlayerPrefs.SetInt("mute_state_music", 1);
+      PlayerPrefs.SetInt(PrefsConfig.MUTE_STATE_MUSIC, 1);
       isMute = true;
       MasterAudio.MutePlaylist();
       image.DOFade(muteAlpha, 0.2f);

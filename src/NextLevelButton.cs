@@ -22,7 +22,7 @@ public class NextLevelButton : MonoBehaviour
   {
     // Shown only when level_progress is above the current build index. For example, on index 3
     // with progress 4 it shows.
-    if (PlayerPrefs.GetInt("level_progress", 1) > SceneManager.GetActiveScene().buildIndex)
+    if (PlayerPrefs.GetInt(PrefsConfig.LEVEL_PROGRESS, 1) > SceneManager.GetActiveScene().buildIndex)
     {
       image.DOFade(1, 0.2f);
       button.interactable = true;
@@ -44,7 +44,7 @@ public class NextLevelButton : MonoBehaviour
   {
     // Also shown once progress reaches the scene count, meaning progress covers every scene in the
     // build.
-    if (PlayerPrefs.GetInt("level_progress", 1) > levelIndex || PlayerPrefs.GetInt("level_progress", 0) >= SceneManager.sceneCountInBuildSettings)
+    if (PlayerPrefs.GetInt(PrefsConfig.LEVEL_PROGRESS, 1) > levelIndex || PlayerPrefs.GetInt(PrefsConfig.LEVEL_PROGRESS, 0) >= SceneManager.sceneCountInBuildSettings)
     {
       // Kills any running fade first, so an older tween cannot override this one.
       image.DOKill(false);

@@ -21,7 +21,7 @@ public class PreviousLevelButton : MonoBehaviour
   {
     int newLevelIndex = SceneManager.GetActiveScene().buildIndex - 1;
     // Shown from build index 2 upward, or on any level once progress covers all scenes.
-    if (newLevelIndex > 0 || PlayerPrefs.GetInt("level_progress", 0) >= SceneManager.sceneCountInBuildSettings)
+    if (newLevelIndex > 0 || PlayerPrefs.GetInt(PrefsConfig.LEVEL_PROGRESS, 0) >= SceneManager.sceneCountInBuildSettings)
     {
       image.DOFade(1, 0.2f);
       button.interactable = true;
@@ -42,7 +42,7 @@ public class PreviousLevelButton : MonoBehaviour
   public void RefreshButtonState(int newLevelIndex)
   {
     image.DOKill(false);
-    if (newLevelIndex > 0 || PlayerPrefs.GetInt("level_progress", 0) >= SceneManager.sceneCountInBuildSettings)
+    if (newLevelIndex > 0 || PlayerPrefs.GetInt(PrefsConfig.LEVEL_PROGRESS, 0) >= SceneManager.sceneCountInBuildSettings)
     {
       image.DOFade(1, 0.2f);
       button.interactable = true;
@@ -67,7 +67,7 @@ public class PreviousLevelButton : MonoBehaviour
     MasterAudio.PlaySound("grab", 0.5f, 1);
     Debug.Log("GoToPreviousLevel");
     // Once every level is done, going back from index 1 wraps around to the last scene.
-    if (PlayerPrefs.GetInt("level_progress", 0) >= SceneManager.sceneCountInBuildSettings)
+    if (PlayerPrefs.GetInt(PrefsConfig.LEVEL_PROGRESS, 0) >= SceneManager.sceneCountInBuildSettings)
     {
       if (SceneManager.GetActiveScene().buildIndex == 1)
       {

@@ -181,7 +181,7 @@ public class Rotator : MonoBehaviour, ITouchable {
 
 		for (int i = 0; i < hits.Length; i++) {
 
-			if (hits [i].transform.CompareTag ("Box")) {
+			if (hits [i].transform.CompareTag (LayersAndTags.Tag.BOX)) {
 
 				float distance = Vector3.Distance (hits [i].transform.position, Camera_Manager.Get ().GetActiveCamera ().transform.position);
 

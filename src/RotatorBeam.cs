@@ -65,7 +65,7 @@ public class RotatorBeam : MonoBehaviour {
         Transform newBoxForParent = null;
 
         for (int i = 0; i < hitList.Length; i++) {
-            if (hitList[i].transform.CompareTag ("Box")) {
+            if (hitList[i].transform.CompareTag (LayersAndTags.Tag.BOX)) {
                 // Skips the box that holds this beam's own rotator.
                 if (!transform.parent.parent.transform.GetInstanceID ().Equals (hitList[i].transform.GetInstanceID ())) {
                     if (hitList[i].distance < distance) {
@@ -73,7 +73,7 @@ public class RotatorBeam : MonoBehaviour {
 
                         // Boxes under a GoUp child report the parent one level higher, the one
                         // that actually moves.
-                        if (hitList[i].transform.parent.CompareTag ("GoUp")) {
+                        if (hitList[i].transform.parent.CompareTag (LayersAndTags.Tag.GO_UP)) {
 
                             newBoxForParent = hitList[i].transform.parent.parent;
 

@@ -224,13 +224,13 @@ public class SolutionManager : MonoBehaviour
     {
         if (BootstrapScript.Get() == null)
         {
-            PlayerPrefs.SetInt("last_level", SceneManager.GetActiveScene().buildIndex);
+            PlayerPrefs.SetInt(PrefsConfig.LAST_LEVEL, SceneManager.GetActiveScene().buildIndex);
             SceneManager.LoadScene(0);
         }
 
         if (SceneManager.GetActiveScene().buildIndex > 0)
         {
-            PlayerPrefs.SetInt("last_level", SceneManager.GetActiveScene().buildIndex);
+            PlayerPrefs.SetInt(PrefsConfig.LAST_LEVEL, SceneManager.GetActiveScene().buildIndex);
         }
 
         PlaylistController currentPlaylistController = null;
@@ -516,9 +516,9 @@ public class SolutionManager : MonoBehaviour
     {
         // Progress only increases: it is stored as the next index unless a higher value is already
         // saved.
-        if (PlayerPrefs.GetInt("level_progress", 0) <= SceneManager.GetActiveScene().buildIndex +1)
+        if (PlayerPrefs.GetInt(PrefsConfig.LEVEL_PROGRESS, 0) <= SceneManager.GetActiveScene().buildIndex +1)
         {
-            PlayerPrefs.SetInt("level_progress", SceneManager.GetActiveScene().buildIndex + 1);
+            PlayerPrefs.SetInt(PrefsConfig.LEVEL_PROGRESS, SceneManager.GetActiveScene().buildIndex + 1);
         }
 
         int nextLevel = SceneManager.GetActiveScene().buildIndex+ 1;

@@ -25,7 +25,7 @@ public class TouchDetector : MonoBehaviour
         transform.localPosition = Vector3.zero;
         transform.parent = guzik.GetTransform().parent;
 
-        transform.tag = "TouchDetector";
+        transform.tag = LayersAndTags.Tag.TOUCH_DETECTOR;
     }
 
     public void OnClickExternalCall()

@@ -49,7 +49,7 @@ public class TouchManager : MonoBehaviour
                 for (int i = 0; i < hits.Length; i++)
                 {
 
-                    if (hits[i].transform.CompareTag("Box"))
+                    if (hits[i].transform.CompareTag(LayersAndTags.Tag.BOX))
                     {
                         if (hits[i].distance < blockDistance)
                         {
@@ -66,8 +66,8 @@ public class TouchManager : MonoBehaviour
                     
                     // Direct targets are ranked by ray distance and are taken only if no Box is
                     // nearer. They win over touch detectors, as checked at the dispatch below.
-                    if (hits[k].transform.CompareTag("Guzik") || hits[k].transform.CompareTag("GuzikArrow")
-                        || hits[k].transform.CompareTag("ConnectionLine"))
+                    if (hits[k].transform.CompareTag(LayersAndTags.Tag.GUZIK) || hits[k].transform.CompareTag(LayersAndTags.Tag.GUZIK_ARROW)
+                        || hits[k].transform.CompareTag(LayersAndTags.Tag.CONNECTION_LINE))
                     {
 
                         if (hits[k].distance < distanceToClosestTD)
@@ -86,7 +86,7 @@ public class TouchManager : MonoBehaviour
                     // Touch detectors are ranked by screen-pixel distance from the cursor to their
                     // touchable's position, not by ray distance. The detector whose touchable is
                     // drawn nearest the pointer wins, unless a Box is nearer along the ray.
-                    if (hits[k].transform.CompareTag("TouchDetector"))
+                    if (hits[k].transform.CompareTag(LayersAndTags.Tag.TOUCH_DETECTOR))
                     {
 
                         float distanceFromMouse = Vector2.Distance(Camera_Manager.Get().GetActiveCamera().WorldToScreenPoint(hits[k].transform.GetComponent<TouchDetector>().GetGuzik().GetTransform().position),
@@ -131,7 +131,7 @@ public class TouchManager : MonoBehaviour
                     {
                         // A hit blocks the click only if it is not a touch detector and its
                         // transform is closer to the camera than the touchable.
-                        if (!hits2[i].transform.CompareTag("TouchDetector") && Vector3.Distance(Camera_Manager.Get().GetActiveCamera().transform.position, hits2[i].transform.position) < distanceFromCamera)
+                        if (!hits2[i].transform.CompareTag(LayersAndTags.Tag.TOUCH_DETECTOR) && Vector3.Distance(Camera_Manager.Get().GetActiveCamera().transform.position, hits2[i].transform.position) < distanceFromCamera)
                         {
                             emptyPath = false;
                             break;

@@ -123,7 +123,7 @@ public class TumblingCube : MonoBehaviour
 
         for (int i = 0; i < hits.Length; i++)
         {
-            if (hits[i].transform.tag == "BoxBlock")
+            if (hits[i].transform.tag == LayersAndTags.Tag.BOX_BLOCK)
             {
                 isGoodDirection = false;
                 break;
