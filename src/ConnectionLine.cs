@@ -474,7 +474,7 @@ public class ConnectionLine : MonoBehaviour, ITouchable
             // re-read on completion.
             transform.DOLocalRotateQuaternion(transform.localRotation * Quaternion.Euler(new Vector3(0.0f, 90.0f, 0.0f)), 3.0f / 10.0f).SetEase(Ease.InOutElastic).OnComplete(OnRotationComplete);
 
-            MasterAudio.PlaySound("rotate_left", 0.4f, 1.3f, 0, null, false, false);
+            MasterAudio.PlaySound(AudioConfig.ROTATE_LEFT, 0.4f, 1.3f, 0, null, false, false);
             podkladka.PushInOut();
         }
     }

@@ -956,7 +956,7 @@ public class FeatureArrowManager : MonoBehaviour
         if (guziki.Length == 0) { return; }
 
         float offset = 0;
-        MasterAudio.PlaySound("closedline1", 1, 1, 0f);
+        MasterAudio.PlaySound(AudioConfig.GUZIKI_OK, 1, 1, 0f);
         SolutionManager.Get().BlinkCamera();
         for (int i = 0; i < guziki.Length; i++)
         {

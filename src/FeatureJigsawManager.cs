@@ -135,7 +135,7 @@ public class FeatureJigsawManager : MonoBehaviour {
 
                 if (CheckSolutionReadyOfGuziki(guzikType))
                 {
-                    MasterAudio.PlaySound("closedline1");
+                    MasterAudio.PlaySound(AudioConfig.GUZIKI_OK);
                 }
             }
             else
@@ -218,7 +218,7 @@ public class FeatureJigsawManager : MonoBehaviour {
         if (!isSolutionOk)
         {
             bool canBliink = false;
-            MasterAudio.PlaySound("collapse multi", 0.5f);
+            MasterAudio.PlaySound(AudioConfig.GUZIKI_FAIL, 0.5f);
             for (int i = 0; i < guziki.Length; i++)
             {
                 if (guziki[i].GetGuzikType() == guzikType)

@@ -157,7 +157,7 @@ public class FeatureMathManager : MonoBehaviour {
         } else
         if (guzik.GetGuzik().IsPressed())
         {
-            MasterAudio.PlaySound("collapse multi", 0.5f);
+            MasterAudio.PlaySound(AudioConfig.GUZIKI_FAIL, 0.5f);
             return;
         }
 
@@ -176,7 +176,7 @@ public class FeatureMathManager : MonoBehaviour {
             else
             {
                 StartCoroutine(PressUnpress(guzik));
-                MasterAudio.PlaySound("collapse multi", 0.5f);
+                MasterAudio.PlaySound(AudioConfig.GUZIKI_FAIL, 0.5f);
             }
         }
         else
@@ -198,7 +198,7 @@ public class FeatureMathManager : MonoBehaviour {
                     BlinkOnCompleteOfType();
                     mathObjectsOrder.Clear();
                     inProgress.Clear();
-                    MasterAudio.PlaySound("closedline1");
+                    MasterAudio.PlaySound(AudioConfig.GUZIKI_OK);
                 }
                 else
                 {
@@ -211,7 +211,7 @@ public class FeatureMathManager : MonoBehaviour {
                         mathObjectsOrder.Add(mathObj);
                         inProgress.Add(guzik);
                     }
-                    MasterAudio.PlaySound("collapse multi", 0.5f);
+                    MasterAudio.PlaySound(AudioConfig.GUZIKI_FAIL, 0.5f);
                 }
             }
         }

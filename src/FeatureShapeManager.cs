@@ -257,7 +257,7 @@ public class FeatureShapeManager : MonoBehaviour {
                         blackOrWhite = BlackAndWhiteHelper.GetBlackOrWhiteFromGuzik(guzik);
 
                         if (CheckSolutionReadyOfGuziki(guzikType)) {
-                            MasterAudio.PlaySound("closedline1");
+                            MasterAudio.PlaySound(AudioConfig.GUZIKI_OK);
                         }
                     }
                 }
@@ -268,7 +268,7 @@ public class FeatureShapeManager : MonoBehaviour {
                     blackOrWhite = BlackAndWhiteHelper.GetBlackOrWhiteFromGuzik(guzik);
 
                     if (CheckSolutionReadyOfGuziki(guzikType)) {
-                        MasterAudio.PlaySound("closedline1");
+                        MasterAudio.PlaySound(AudioConfig.GUZIKI_OK);
                     }
                 }
             }
@@ -445,7 +445,7 @@ public class FeatureShapeManager : MonoBehaviour {
             // The error blink is called here and again below when tiles are unpressed, so an
             // unsolved type can trigger it twice.
             SolutionManager.Get().BlinkCameraError();
-            MasterAudio.PlaySound("collapse multi", 0.5f);
+            MasterAudio.PlaySound(AudioConfig.GUZIKI_FAIL, 0.5f);
             for (int i = 0; i < guziki.Length; i++)
             {
                 if (guziki[i].type.Equals(guzikType))

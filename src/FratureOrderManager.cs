@@ -410,7 +410,7 @@ public class FratureOrderManager : MonoBehaviour {
             return;
         }
         float delay = 0f;
-        MasterAudio.PlaySound("closedline1");
+        MasterAudio.PlaySound(AudioConfig.GUZIKI_OK);
         SolutionManager.Get().BlinkCamera();
         for (int i = 0; i < guziki.Length; i++)
         {

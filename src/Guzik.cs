@@ -472,7 +472,7 @@ public class Guzik : MonoBehaviour, ITouchable
 
         if (isPressed)
         {
-            MasterAudio.PlaySound("sfx_weapon_charge");
+            MasterAudio.PlaySound(AudioConfig.AOG_CLICK_3);
 
             // Scale x is 0.07 pressed and the base scale's x unpressed; the value is kept so
             // activation restores it.
@@ -485,7 +485,7 @@ public class Guzik : MonoBehaviour, ITouchable
         }
         else
         {
-            MasterAudio.PlaySound("sfx_weapon_charge_back", 1, 0.5f);
+            MasterAudio.PlaySound(AudioConfig.AOG_CLICK_BACK, 1, 0.5f);
 
             transform.localScale = originalScale;
             activeInInnerCubeScale = transform.localScale;

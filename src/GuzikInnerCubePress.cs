@@ -213,7 +213,7 @@ public class GuzikInnerCubePress : MonoBehaviour, IGuzikFeature {
 
 		guzik.PressForever ();
 
-		MasterAudio.PlaySound("grab", 0.6f, 1f, 0f, null, false, false);
+		MasterAudio.PlaySound(AudioConfig.CLICK_KLOCKI_2, 0.6f, 1f, 0f, null, false, false);
 	}
 
 	public void SwitchToDefaultStateInEditor (bool includeEntangledButton = true) {

@@ -58,7 +58,7 @@ public class GuzikTouchBlock : MonoBehaviour {
         transform.GetComponentInChildren<Renderer>().material = flashMaterial;
 
         // setup sound
-        MasterAudio.PlaySound("aog-click-synth-pure", 0.7f, 0.25f);
+        MasterAudio.PlaySound(AudioConfig.AOG_CLICK_1, 0.7f, 0.25f);
 
         Sequence mySequence = DOTween.Sequence();
 
@@ -88,7 +88,7 @@ public class GuzikTouchBlock : MonoBehaviour {
             // set block position
             if (isBlockMode) {
                 transform.DOLocalMoveX(blockPositionX, 0.3f);
-                MasterAudio.PlaySound("slide loop");
+                MasterAudio.PlaySound(AudioConfig.GUZIK_TOUCH_BLOCK_ON);
             } else {
                 transform.DOLocalMoveX(blockPositionX - 0.5f, 0.2f);
                 MasterAudio.PlaySound("slide loop", 1f, 1.1f);

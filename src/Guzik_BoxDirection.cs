@@ -76,8 +76,8 @@ public class Guzik_BoxDirection : MonoBehaviour , ITouchable
         }
 
 		// Two sounds play together on each press, at volumes 0.3 and 0.6, both at pitch 0.8.
-		MasterAudio.PlaySound("tumbling_rotate", 0.3f, 0.8f);
-		MasterAudio.PlaySound("sfx_weapon_charge", 0.6f, 0.8f);
+		MasterAudio.PlaySound(AudioConfig.TUMBLING_ROTATE, 0.3f, 0.8f);
+		MasterAudio.PlaySound(AudioConfig.AOG_CLICK_3, 0.6f, 0.8f);
 
 		// Squashes to 0.07 and back to 0.35, taking 0.2 s in total.
 		Sequence s = DOTween.Sequence();

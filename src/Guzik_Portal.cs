@@ -103,16 +103,16 @@ public class Guzik_Portal : MonoBehaviour, ITouchable {
         // playing their own.
         switch (Camera_Manager.Get().GetCurrentWorld()) {
             case 1:
-                MasterAudio.StopAllOfSound("world_bg_1");
-                MasterAudio.StopAllOfSound("world_bg_2");
+                MasterAudio.StopAllOfSound(AudioConfig.WORLD_BG_1);
+                MasterAudio.StopAllOfSound(AudioConfig.WORLD_BG_2);
                 break;
             case 2:
-                MasterAudio.StopAllOfSound("world_bg_2");
-                MasterAudio.PlaySound("world_bg_1", 0.45f);
+                MasterAudio.StopAllOfSound(AudioConfig.WORLD_BG_2);
+                MasterAudio.PlaySound(AudioConfig.WORLD_BG_1, 0.45f);
                 break;
             case 3:
-                MasterAudio.StopAllOfSound("world_bg_1");
-                MasterAudio.PlaySound("world_bg_2");
+                MasterAudio.StopAllOfSound(AudioConfig.WORLD_BG_1);
+                MasterAudio.PlaySound(AudioConfig.WORLD_BG_2);
                 break;
         }
 
@@ -142,8 +142,8 @@ public class Guzik_Portal : MonoBehaviour, ITouchable {
     /// </summary>
     private void OnMouseDownX() {
         if (FloatingAnimation.Get().IsAnimatingLevelInOut() || isTeleporting) return;
-        MasterAudio.PlaySound("new_world", 0.75f);
-        MasterAudio.PlaySound("aog-click-synth-pure", 0.5f, 0.8f);
+        MasterAudio.PlaySound(AudioConfig.NEW_WORLD, 0.75f);
+        MasterAudio.PlaySound(AudioConfig.AOG_CLICK_1, 0.5f, 0.8f);
 
         isTeleporting = true;
         Sequence mySequence = DOTween.Sequence();

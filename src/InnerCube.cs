@@ -226,7 +226,7 @@ public class InnerCube : MonoBehaviour {
 			hide = !hide;
 		}
 
-		MasterAudio.PlaySound("wyciskanie", 0.6f, 1f, 0f, null, false, false);
+		MasterAudio.PlaySound(AudioConfig.WYCISKANIE, 0.6f, 1f, 0f, null, false, false);
 
 		if (!hide) {
 			transform.DOLocalMove (localPositionWhenVisible, 0.2f).SetEase (moveEasing).OnComplete (() => {

@@ -25,8 +25,8 @@ public class LastTouchedArrow : MonoBehaviour {
     private void Awake() {
         pressedSprite = transform.parent.parent.GetComponentInChildren<PressedCubeSpriteScript>();
 
-        colorLightWall = ColorHelper.hexToColor("00DAD0FF");
-        colorNormalWall = ColorHelper.hexToColor("00FFF4FF");
+        colorLightWall = ColorHelper.hexToColor(ColorConfig.LAST_PRESSED_ARROW_LIGHT_WALL);
+        colorNormalWall = ColorHelper.hexToColor(ColorConfig.LAST_PRESSED_ARROW_NORMAL_WALL);
 
         sprite = GetComponent<SpriteRenderer>();
         // A zero-length fade hides the sprite as soon as it wakes.

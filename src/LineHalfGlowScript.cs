@@ -14,7 +14,7 @@ public class LineHalfGlowScript : MonoBehaviour {
 
     void Start () {
         spriteRenderer.DOFade(0, 0f);
-        spriteRenderer.material.DOColor(ColorHelper.hexToColor("F9BD51FF"), 0f);
+        spriteRenderer.material.DOColor(ColorHelper.hexToColor(ColorConfig.CONNECTION_LINE_TOUCH_LOCK_GLOW), 0f);
     }
 
     void Update () {

@@ -32,7 +32,7 @@ public class LineHalfScript : MonoBehaviour {
 
     void Start () {
         spriteRenderer.sortingOrder = 1;
-        spriteRenderer.material.DOColor(ColorHelper.hexToColor("F65A5AFF"), 0f);
+        spriteRenderer.material.DOColor(ColorHelper.hexToColor(ColorConfig.CONNECTION_LINE_TOUCH_LOCK), 0f);
 
         // disable line unlit by default (enable it in animating method)
         spriteRenderer.enabled = false;

@@ -157,7 +157,7 @@ public class MoverButton : MonoBehaviour, ITouchable
 
       Vector3 newPosition = transform.parent.parent.position + transform.forward * moveStep * direction;      
       transform.parent.parent.DOMove(newPosition, 0.2f).OnComplete(()=>OnMoveComplete(newPosition));
-      DarkTonic.MasterAudio.MasterAudio.PlaySound("wyciskanie", 0.6f, 0.8f);
+      DarkTonic.MasterAudio.MasterAudio.PlaySound(AudioConfig.WYCISKANIE, 0.6f, 0.8f);
 
       SwitchSwitcher();
     }

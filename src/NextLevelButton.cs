@@ -71,7 +71,7 @@ public class NextLevelButton : MonoBehaviour
   public void GoToNextLevel()
   {
     image.DOKill(false);
-    MasterAudio.PlaySound("grab", 0.5f, 1);
+    MasterAudio.PlaySound(AudioConfig.CLICK_KLOCKI_2, 0.5f, 1);
     SolutionManager.Get().NextLevel();
     UIScript.Get().CallRefreshPrevButtonState(SceneManager.GetActiveScene().buildIndex);
     // Both refreshes use the build index from before the change. This button checks the index

@@ -51,12 +51,12 @@ public class PressedCubeSpriteScript : MonoBehaviour {
         lastTouchedArrow = transform.parent.GetComponentInChildren<LastTouchedArrow>();
 
         //Initial normal color
-        colorNormalWall = ColorHelper.hexToColor("BADFFFFF");
+        colorNormalWall = ColorHelper.hexToColor(ColorConfig.PRESSED_SPRITE_WHITE);
         //Initial light color
-        colorLightWall = ColorHelper.hexToColor("2D7DC1FF");
+        colorLightWall = ColorHelper.hexToColor(ColorConfig.PRESSED_SPRITE_BLUE);
 
-		colorArrowNormal = ColorHelper.hexToColor ("00FFF4FF");
-		colorArrowLight = ColorHelper.hexToColor ("00FFF4FF");
+		colorArrowNormal = ColorHelper.hexToColor (ColorConfig.FIRST_ARROW_PRESSED_SPRITE_HIGHLIGHT_NORMAL);
+		colorArrowLight = ColorHelper.hexToColor (ColorConfig.FIRST_ARROW_PRESSED_SPRITE_HIGHLIGHT_LIGHT);
     }
 
     /// <summary>
@@ -65,8 +65,8 @@ public class PressedCubeSpriteScript : MonoBehaviour {
     /// </summary>
     public void ChangeToRed() {
 
-        colorNormalWall = ColorHelper.hexToColor("FF9E9EFF");
-        colorLightWall = ColorHelper.hexToColor("FF4944FF");
+        colorNormalWall = ColorHelper.hexToColor(ColorConfig.PRESSED_SPRITE_LIGHT_RED);
+        colorLightWall = ColorHelper.hexToColor(ColorConfig.PRESSED_SPRITE_RED);
     }
 
     public bool isSpriteChangeLocked = false;
@@ -179,8 +179,8 @@ public class PressedCubeSpriteScript : MonoBehaviour {
     IEnumerator PlayChangeColorSoundCO(float delay) {
         yield return new WaitForSeconds(delay);
         //Play sound
-        MasterAudio.PlaySound("grab", 0.5f, 1f + delay / 5f);
-        MasterAudio.PlaySound("click_level_finish", 0.3f, 2f);
+        MasterAudio.PlaySound(AudioConfig.CLICK_KLOCKI_2, 0.5f, 1f + delay / 5f);
+        MasterAudio.PlaySound(AudioConfig.CLICK_LEVEL_FINISH, 0.3f, 2f);
     }
 
     public void FadeOut() {

@@ -64,7 +64,7 @@ public class PreviousLevelButton : MonoBehaviour
     image.DOKill(false);
     // Dips to 0.3 alpha and back to 1 as click feedback.
     image.DOFade(0.3f, 0.15f).onComplete = FadeBackIn;
-    MasterAudio.PlaySound("grab", 0.5f, 1);
+    MasterAudio.PlaySound(AudioConfig.CLICK_KLOCKI_2, 0.5f, 1);
     Debug.Log("GoToPreviousLevel");
     // Once every level is done, going back from index 1 wraps around to the last scene.
     if (PlayerPrefs.GetInt(PrefsConfig.LEVEL_PROGRESS, 0) >= SceneManager.sceneCountInBuildSettings)

@@ -241,8 +241,8 @@ public class Rotator : MonoBehaviour, ITouchable {
             // the tween.
             Quaternion newRotationCalculated = newParent.transform.localRotation * Quaternion.Euler(0f, rotationAngle, 0f);
 
-            MasterAudio.PlaySound("rotate_new", 0.4f, 1f, 0f);
-            MasterAudio.PlaySound("sfx_weapon_charge", 0.5f, 1f, 0f);
+            MasterAudio.PlaySound(AudioConfig.ROTATE_NEW, 0.4f, 1f, 0f);
+            MasterAudio.PlaySound(AudioConfig.AOG_CLICK_3, 0.5f, 1f, 0f);
 
             //LINES SECTION
             GameObject prefab = Resources.Load("Prefabs/RotationTester", typeof(GameObject)) as GameObject;

@@ -45,8 +45,8 @@ public class SolutionManager : MonoBehaviour
         Time.timeScale = 1;
         int sceneIndex = SceneManager.GetActiveScene().buildIndex;
 
-        MasterAudio.StopAllOfSound("world_bg_1");
-        MasterAudio.StopAllOfSound("world_bg_2");       
+        MasterAudio.StopAllOfSound(AudioConfig.WORLD_BG_1);
+        MasterAudio.StopAllOfSound(AudioConfig.WORLD_BG_2);       
 
         rotatorBeams = FindObjectsOfType<RotatorBeam>();
         pars = FindObjectsOfType<ParScript>();
@@ -134,7 +134,7 @@ public class SolutionManager : MonoBehaviour
 		Camera_Manager.Get().GetActiveCamera().DOKill();
 		colorOiginal = Camera_Manager.Get().GetActiveCamera().backgroundColor;
 		// 0.1 s fade to the flash color, then 0.4 s back, 0.5 s in total.
-		Camera_Manager.Get().GetActiveCamera().DOColor(ColorHelper.hexToColor("CACACA00"), 0.1f).OnComplete(() => {
+		Camera_Manager.Get().GetActiveCamera().DOColor(ColorHelper.hexToColor(ColorConfig.BLINK_COLOR_CAMERA), 0.1f).OnComplete(() => {
             BlinkCameraColorBack(colorOiginal, 0.4f);
         });
     }
@@ -149,7 +149,7 @@ public class SolutionManager : MonoBehaviour
         Camera_Manager.Get().GetActiveCamera().DOKill();
         colorOiginal = Camera_Manager.Get().GetActiveCamera().backgroundColor;
         // Shorter than BlinkCamera: 0.1 s out and 0.2 s back.
-        Camera_Manager.Get().GetActiveCamera().DOColor(ColorHelper.hexToColor("efb4b4"), 0.1f).OnComplete(() => {
+        Camera_Manager.Get().GetActiveCamera().DOColor(ColorHelper.hexToColor(ColorConfig.BLINK_COLOR_CAMERA_ERROR), 0.1f).OnComplete(() => {
             BlinkCameraColorBack(colorOiginal, 0.2f);
         });
     }
@@ -383,7 +383,7 @@ public class SolutionManager : MonoBehaviour
     /// </summary>
     public float BlinkOutOnLevelFinish()
     {
-        MasterAudio.PlaySound("finished_new", 1.5f);
+        MasterAudio.PlaySound(AudioConfig.FINISHED_NEW, 1.5f);
 
         float delay = 0;
         Guzik[] guzikiForAnimation;
@@ -465,13 +465,13 @@ public class SolutionManager : MonoBehaviour
         switch (result)
         {
             case 1:
-                color = ColorHelper.hexToColor("FF8D8DFF");
+                color = ColorHelper.hexToColor(ColorConfig.BLINK_OUT_RED);
                 break;
             case 2:
-                color = ColorHelper.hexToColor("FFCF8DFF");
+                color = ColorHelper.hexToColor(ColorConfig.BLINK_OUT_YELLOW);
                 break;
             case 3:
-                color = ColorHelper.hexToColor("8DE7FFFF");
+                color = ColorHelper.hexToColor(ColorConfig.BLINK_OUT_GREEN);
                 break;
 
         }

@@ -111,7 +111,7 @@ public class TumblingCube : MonoBehaviour
 
         Vector3 rayDirection3 = transform.TransformDirection(Vector3.back) * 1f;
 
-        MasterAudio.PlaySound("sfx_weapon_charge", 0.8f, 0.8f);
+        MasterAudio.PlaySound(AudioConfig.AOG_CLICK_3, 0.8f, 0.8f);
 
         // Probes 0.6 units down from the cell one step ahead. RaycastAll does not sort its hits,
         // so the first matching hit in array order decides.
@@ -184,7 +184,7 @@ public class TumblingCube : MonoBehaviour
         if (isGoodDirection)
         {
 
-            MasterAudio.PlaySound("tumbling_box", 0.75f, 0.9f, 0.1f);
+            MasterAudio.PlaySound(AudioConfig.TUMBLING_BOX, 0.75f, 0.9f, 0.1f);
 
             arrow.DOFade(0, 0.15f);
 

@@ -57,7 +57,7 @@ public class UIScript : MonoBehaviour
     public void ToggleMenu()
     {
 
-        MasterAudio.PlaySound("grab", 0.5f, 1f);
+        MasterAudio.PlaySound(AudioConfig.CLICK_KLOCKI_2, 0.5f, 1f);
 
         isMenuVisible = !isMenuVisible;
         if(isMenuVisible)
