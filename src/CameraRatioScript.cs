@@ -14,7 +14,7 @@ public class CameraRatioScript : MonoBehaviour {
         // This is the 16:9 reference. Narrower screens enlarge orthographicSize to keep the full
         // width; for example, 4:3 multiplies it by 1.333.
         float targetRatio = 1.77777778f;
-        float screenRatio = (float)Screen.width / (float)Screen.height;
+        float screenRatio = (float)Screen.width / Screen.height;
 
         float ratio = screenRatio / targetRatio;
 

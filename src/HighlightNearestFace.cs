@@ -86,7 +86,7 @@ public class HighlightNearestFace : MonoBehaviour
 
 		// Averages only distinct indices so a vertex shared by both triangles of a quad is not
 		// counted twice.
-		float tf = (float)face.distinctIndices.Length;
+		float tf = face.distinctIndices.Length;
 		center.x /= tf;
 		center.y /= tf;
 		center.z /= tf;

@@ -49,7 +49,7 @@ public class Rotator : MonoBehaviour, ITouchable {
 
 		GameObject prefab = Resources.Load ("Prefabs/TouchDetector", typeof(GameObject)) as GameObject;
 
-		GameObject detector = Instantiate (prefab, Vector3.zero, transform.rotation, transform) as GameObject;
+		GameObject detector = Instantiate (prefab, Vector3.zero, transform.rotation, transform);
 		detector.transform.localScale = new Vector3 (1.25f, 0.5f, 1.25f);
 
         // A global DOTween setting that affects the overshoot of every Back ease, not only this
@@ -246,7 +246,7 @@ public class Rotator : MonoBehaviour, ITouchable {
 
             //LINES SECTION
             GameObject prefab = Resources.Load("Prefabs/RotationTester", typeof(GameObject)) as GameObject;
-            GameObject tester = Instantiate(prefab, Vector3.zero, newParent.transform.rotation, newParent.transform) as GameObject;
+            GameObject tester = Instantiate(prefab, Vector3.zero, newParent.transform.rotation, newParent.transform);
             tester.transform.localPosition = Vector3.zero;
             Vector3 tempforward = tester.transform.forward;
             // The tester is shrunk to nothing: it only supplies its sides' facings after the
