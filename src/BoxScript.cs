@@ -127,8 +127,6 @@ public class BoxScript : MonoBehaviour {
         // SwitchBlackAndWhite reads both materials, so Start must have run before any switch.
         materialBoxDark = Resources.Load("Materials/boxoBlack", typeof(Material)) as Material;
         materialBoxWhite= Resources.Load("Materials/boxo", typeof(Material)) as Material;
-
-        BoxCollider bc = GetComponent<BoxCollider>();
     }
 
     // Update is called once per frame

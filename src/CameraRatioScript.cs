@@ -23,9 +23,7 @@ public class CameraRatioScript : MonoBehaviour {
         // Screens wider than 16:9 keep the size set in the scene.
         if (ratio < 1)
         {
-            float newSize = c.orthographicSize * (targetRatio / screenRatio);
-
-            c.orthographicSize = newSize;
+            c.orthographicSize = c.orthographicSize * (targetRatio / screenRatio);
         }
     }
 }

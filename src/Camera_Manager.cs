@@ -81,9 +81,7 @@ public class Camera_Manager : MonoBehaviour
 
     public Guzik[] GetGuzikiOnScreen()
     {
-        Guzik[] result = GetCurrentPar().GetComponentsInChildren<Guzik>();
-
-        return result;
+        return GetCurrentPar().GetComponentsInChildren<Guzik>();
     }
 
 

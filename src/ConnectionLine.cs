@@ -63,10 +63,6 @@ public class ConnectionLine : MonoBehaviour, ITouchable
 
     public bool IsVisible()
     {
-        Vector3 up = (transform.position - (transform.position + transform.right));
-
-        Vector3 upFixed = up + up.normalized;
-
         // Samples a point 0.2 units along local right rather than the pivot itself.
         Vector3 checkPos = transform.position + transform.right * 0.2f;
 

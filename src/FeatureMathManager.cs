@@ -235,8 +235,6 @@ public class FeatureMathManager : MonoBehaviour {
     {
         bool ok = false;
 
-        int p = 0;
-       
         return ok;
     }
 

@@ -153,9 +153,6 @@ public class Guzik : MonoBehaviour, ITouchable
             return false;
         }
 
-        Vector3 v = transform.position - (transform.position + transform.right);
-        Vector3 d = v + v.normalized;
-
         Vector3 innerGuzikCalc = transform.position + transform.right * 0.2f;
         float toGuzikFromCamera = Vector3.Distance(Camera_Manager.Get().GetActiveCamera().transform.position, innerGuzikCalc);
         bool isOk = true;
@@ -279,7 +276,6 @@ public class Guzik : MonoBehaviour, ITouchable
         Vector3 innerGuzikCalc = transform.position + calc;
 	RaycastHit[] hits = Physics.RaycastAll(innerGuzikCalc, transform.right * -1, 1.5f);
         float min = 2.0f;
-        float minfar = 2.0f;
         BoxScript minBox = null;
         for (int i = 0; i < hits.Length; i++)
         {
@@ -340,8 +336,6 @@ public class Guzik : MonoBehaviour, ITouchable
 
 		RaycastHit[] hits = Physics.RaycastAll(innerGuzikCalc, transform.right * -1, 1.5f);
         float min = 2.0f;
-        float minfar = 2.0f;
-        BoxScript minBox = null;
         for (int i = 0; i < hits.Length; i++)
         {
             if (hits[i].transform.CompareTag(LayersAndTags.Tag.BOX))
@@ -359,11 +353,6 @@ public class Guzik : MonoBehaviour, ITouchable
                     }
                 }
             }
-        }
-
-        if (minBox != null)
-        {
-            
         }
 
         return isBlack;

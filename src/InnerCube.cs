@@ -216,11 +216,6 @@ public class InnerCube : MonoBehaviour {
 		// Starts at the hidden scale so showing always grows from the same size.
 		transform.localScale = Vector3.one * hiddenScale;
 
-		int direction = 1;
-		if (hide) {
-			direction = -1;
-		}
-
 		// A cube that starts visible runs the opposite way: a show request hides it.
 		if (isInitVisible) {
 			hide = !hide;

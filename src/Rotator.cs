@@ -127,9 +127,6 @@ public class Rotator : MonoBehaviour, ITouchable {
 
         block = true;
 
-        // Computed but unused here.
-        Quaternion newRotationCalculated = transform.localRotation * Quaternion.Euler(0f, rotationAngle, 0f);
-
         originalParent = transform.parent;
         originalRotateTransParent = rotateTrans.parent;
         originalScale = transform.localScale;
@@ -161,9 +158,6 @@ public class Rotator : MonoBehaviour, ITouchable {
 			return false; 
 		}
 
-		Vector3 y = transform.position - (transform.position + transform.right);
-		Vector3 yNorm;
-		yNorm = y + y.normalized;
 		Vector3 end = transform.position + transform.right * 0.2f;
 
 
@@ -248,7 +242,6 @@ public class Rotator : MonoBehaviour, ITouchable {
             GameObject prefab = Resources.Load("Prefabs/RotationTester", typeof(GameObject)) as GameObject;
             GameObject tester = Instantiate(prefab, Vector3.zero, newParent.transform.rotation, newParent.transform);
             tester.transform.localPosition = Vector3.zero;
-            Vector3 tempforward = tester.transform.forward;
             // The tester is shrunk to nothing: it only supplies its sides' facings after the
             // target rotation, and it is destroyed with the temporary parent.
             tester.transform.localScale = Vector3.zero;

@@ -43,7 +43,6 @@ public class SolutionManager : MonoBehaviour
         // Level loads set timeScale to 0 before LoadScene, so it has to be restored here or tweens
         // and WaitForSeconds would not advance.
         Time.timeScale = 1;
-        int sceneIndex = SceneManager.GetActiveScene().buildIndex;
 
         MasterAudio.StopAllOfSound(AudioConfig.WORLD_BG_1);
         MasterAudio.StopAllOfSound(AudioConfig.WORLD_BG_2);       

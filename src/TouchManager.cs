@@ -34,7 +34,6 @@ public class TouchManager : MonoBehaviour
 
                 // 1000 means "nothing found", so a hit farther than 1000 units never wins.
                 float distanceToClosestTD = 1000;
-                float disstanceToClosestPlaytime = 1000;
                 float distanceToLookedAtBox = 1000;
                 float closestDistanceTD = 1000;
                 TouchDetector closestTouchDetector = null;
@@ -111,15 +110,13 @@ public class TouchManager : MonoBehaviour
                 }
 
 
-                bool collided = false;
-
                 // Priority: a direct target first, then the chosen touch detector, after the path
                 // check below.
                 if (closestPlaytime != null)
                 {
                     closestPlaytime.OnClick();
                 }
-                else if (closestTouchDetector != null && !collided)
+                else if (closestTouchDetector != null)
                 {
 
                     float distanceFromCamera = Vector3.Distance(Camera_Manager.Get().GetActiveCamera().transform.position, closestTouchDetector.GetGuzik().GetTransform().position);

@@ -104,10 +104,6 @@ public class TumblingCube : MonoBehaviour
         startingRotation = transform.localRotation;
 
         Vector3 rayDirection = transform.TransformDirection(Vector3.down);
-        RaycastHit[] hit;
-
-        Vector3 rayDirection2 = transform.TransformDirection(Vector3.down);
-        RaycastHit[] hit2;
 
         Vector3 rayDirection3 = transform.TransformDirection(Vector3.back) * 1f;
 
@@ -116,8 +112,6 @@ public class TumblingCube : MonoBehaviour
         // Probes 0.6 units down from the cell one step ahead. RaycastAll does not sort its hits,
         // so the first matching hit in array order decides.
         hits = Physics.RaycastAll(transform.position + transform.forward, rayDirection, 0.6f);
-
-        RaycastHit nextDown;
 
         bool emptyHasLower = false;
 
