@@ -24,14 +24,14 @@ public class BootstrapScript : MonoBehaviour
 
     void StartNextLevel () {
         // Defaults to the scene after this bootstrap scene in the build order.
-        int prefernceLevel = SceneManager.GetActiveScene ().buildIndex + 1;
+        int preferenceLevel = SceneManager.GetActiveScene ().buildIndex + 1;
 
         // A stored last_level above 0 overrides the default; missing keys read as 0.
         if (PlayerPrefs.GetInt (PrefsConfig.LAST_LEVEL) > 0) {
-            prefernceLevel = PlayerPrefs.GetInt (PrefsConfig.LAST_LEVEL);
+            preferenceLevel = PlayerPrefs.GetInt (PrefsConfig.LAST_LEVEL);
         }
 
-        SceneManager.LoadScene (prefernceLevel);
+        SceneManager.LoadScene (preferenceLevel);
     }
 
     // Update is called once per frame

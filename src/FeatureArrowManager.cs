@@ -79,15 +79,13 @@ public class FeatureArrowManager : MonoBehaviour
         {
             if (guziki[i].GetArrowType().Equals(featureTypeIn))
             {
-                // The names are crossed here: a black arrow sets hasWhite. With both flags needed,
-                // the result is the same.
                 if (guziki[i].GetGuzik().IsBlack())
                 {
-                    hasWhite = true;
+                    hasBlack = true;
                 }
                 else
                 {
-                    hasBlack = true;
+                    hasWhite = true;
                 }
 
                 if (hasWhite && hasBlack)
@@ -234,7 +232,7 @@ public class FeatureArrowManager : MonoBehaviour
             Debug.DrawRay(positionFrom, directionIn * upOrDownIn, Color.red, 1f);
         }
 
-        float distanceEdgeDector = 1000;
+        float distanceEdgeDetector = 1000;
         bool found = false;
         bool boxFound = false;
         EdgeDetectorNode edgeHit = null;
@@ -264,12 +262,12 @@ public class FeatureArrowManager : MonoBehaviour
                 // Only edge nodes farther than 0.2 units count, which keeps the node the ray
                 // starts on from being taken as the next turn; with no box hit the cap stays at
                 // 400 while the ray is 100 long.
-                if (hits[i].distance < distanceEdgeDector && hits[i].distance > 0.2f && hits[i].distance < distanceBox)
+                if (hits[i].distance < distanceEdgeDetector && hits[i].distance > 0.2f && hits[i].distance < distanceBox)
                 {
                     EdgeDetectorNode edge = hits[i].transform.GetComponent<EdgeDetectorNode>();
                     if (edge.IsFree())
                     {
-                        distanceEdgeDector = hits[i].distance;
+                        distanceEdgeDetector = hits[i].distance;
                         edgeHit = edge;
                     }
                     else
@@ -281,7 +279,7 @@ public class FeatureArrowManager : MonoBehaviour
 
                         if (distanceBox - hits[i].distance <= checkOffsetBack)
                         {
-                            distanceEdgeDector = hits[i].distance;
+                            distanceEdgeDetector = hits[i].distance;
                             edgeHit = edge;
                             boxFound = true;
                         }
@@ -308,18 +306,18 @@ public class FeatureArrowManager : MonoBehaviour
         {
             if (hitList[i].hit.transform.CompareTag(LayersAndTags.Tag.EDGE_DETECTOR_RAYCAST_POINT))
             {
-                GuzikArrow isArrowOfCurrentPuzzle = hitList[i].hit.transform.GetComponentInParent<GuzikArrow>();
+                GuzikArrow hitArrow = hitList[i].hit.transform.GetComponentInParent<GuzikArrow>();
 
                 // Raycast points of the other circuit are ignored, so the two circuits can cross
                 // without linking.
-                if (isArrowOfCurrentPuzzle.GetArrowType().Equals(lastTouchArrowIn.GetArrowType()))
+                if (hitArrow.GetArrowType().Equals(lastTouchArrowIn.GetArrowType()))
                 {
                     bool check = true;
                     if (!hitList[i].hit.transform.GetInstanceID().Equals(transform.GetInstanceID()))
                     {
                         if (hitList[i].hit.distance < distanceBox)
                         {
-                            if (hitList[i].hit.distance < distanceEdgeDector)
+                            if (hitList[i].hit.distance < distanceEdgeDetector)
                             {
                                 gTemp = hitList[i].hit.transform.GetComponentInParent<GuzikArrow>();
                                 // A pressed arrow that is not the chain's last arrow blocks the

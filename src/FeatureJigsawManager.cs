@@ -48,15 +48,13 @@ public class FeatureJigsawManager : MonoBehaviour {
         {
             if (guziki[i].GetGuzikType().Equals(featureTypeIn))
             {
-                // IsBlack sets isWhite here, so the two flags are swapped, but they are only ever
-                // read together, which leaves the outcome unchanged.
                 if (guziki[i].GetGuzik().IsBlack())
                 {
-                    isWhite = true;
+                    isBlack = true;
                 }
                 else
                 {
-                    isBlack = true;
+                    isWhite = true;
                 }
                 if (isWhite && isBlack)
                 {
@@ -217,17 +215,17 @@ public class FeatureJigsawManager : MonoBehaviour {
         bool isSolutionOk = CheckSolutionReadyOfGuziki(guzikType);
         if (!isSolutionOk)
         {
-            bool canBliink = false;
+            bool canBlink = false;
             MasterAudio.PlaySound(AudioConfig.GUZIKI_FAIL, 0.5f);
             for (int i = 0; i < guziki.Length; i++)
             {
                 if (guziki[i].GetGuzikType() == guzikType)
                 {
                     guziki[i].GetGuzik().UnPress();
-                    canBliink = true;
+                    canBlink = true;
                 }
             }
-            if (canBliink)
+            if (canBlink)
             {
                 SolutionManager.Get().BlinkCameraError();
             }

@@ -252,13 +252,13 @@ public class FeatureMathManager : MonoBehaviour {
     /// </summary>
     void PopBackGuziksOfType()
     {
-        bool canBliink = false;
+        bool canBlink = false;
         for (int i = 0; i < mathObjectsOrder.Count; i++)
         {
             inProgress[i].GetGuzik().UnPress();
-            canBliink = true;
+            canBlink = true;
         }
-        if (canBliink)
+        if (canBlink)
         {
             SolutionManager.Get().BlinkCameraError();
         }

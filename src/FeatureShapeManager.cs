@@ -193,14 +193,13 @@ public class FeatureShapeManager : MonoBehaviour {
         {
             if (guziki[i].GetShapeType().Equals(featureTypeIn))
             {
-                // IsBlack sets isWhite; the flags are swapped, but they are only read together.
                 if (guziki[i].GetGuzik().IsBlack())
                 {
-                    isWhite = true;
+                    isBlack = true;
                 }
                 else
                 {
-                    isBlack = true;
+                    isWhite = true;
                 }
                 if (isWhite && isBlack)
                 {
@@ -441,7 +440,7 @@ public class FeatureShapeManager : MonoBehaviour {
         bool isSolutionOk = CheckSolutionReadyOfGuziki(guzikType);
         if (!isSolutionOk)
         {
-            bool canBliink = false;
+            bool canBlink = false;
             // The error blink is called here and again below when tiles are unpressed, so an
             // unsolved type can trigger it twice.
             SolutionManager.Get().BlinkCameraError();
@@ -451,10 +450,10 @@ public class FeatureShapeManager : MonoBehaviour {
                 if (guziki[i].type.Equals(guzikType))
                 {
                     guziki[i].GetGuzik().UnPress();
-                    canBliink = true;
+                    canBlink = true;
                 }
             }
-            if (canBliink)
+            if (canBlink)
             {
                 SolutionManager.Get().BlinkCameraError();
             }

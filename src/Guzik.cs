@@ -165,9 +165,9 @@ public class Guzik : MonoBehaviour, ITouchable
 		RaycastHit[] hits = Physics.RaycastAll(Camera_Manager.Get().GetActiveCamera().transform.position, innerGuzikCalc - Camera_Manager.Get().GetActiveCamera().transform.position, 200);
         for (int i = 0; i < hits.Length; i++) {
             if (hits[i].transform.CompareTag(LayersAndTags.Tag.BOX)) {
-                float bb = Vector3.Distance(hits[i].transform.position, Camera_Manager.Get().GetActiveCamera().transform.position);
-                if (bb < minBoxDistance) {
-                    minBoxDistance = bb;
+                float distance = Vector3.Distance(hits[i].transform.position, Camera_Manager.Get().GetActiveCamera().transform.position);
+                if (distance < minBoxDistance) {
+                    minBoxDistance = distance;
                 }
             }
         }

@@ -41,8 +41,8 @@ public class GuzikTouchBlock : MonoBehaviour {
 
     public Guzik GetGuzik() { return guzik; }
 
-    public void SetAttachedConnectionLine(ConnectionLine connectionLineIne) {
-        attachedConnectionLine = connectionLineIne;
+    public void SetAttachedConnectionLine(ConnectionLine connectionLineIn) {
+        attachedConnectionLine = connectionLineIn;
     }
 
     /// <summary>

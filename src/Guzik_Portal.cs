@@ -24,7 +24,7 @@ public class Guzik_Portal : MonoBehaviour, ITouchable {
     }
 
     private void Awake() {
-        AsignCameras();
+        AssignCameras();
 
         GameObject g = (GameObject)Resources.Load("Prefabs/TouchDetector", typeof(GameObject));
         GameObject go = Instantiate(g, Vector3.zero, transform.rotation, transform);
@@ -34,7 +34,7 @@ public class Guzik_Portal : MonoBehaviour, ITouchable {
     /// <summary>
     /// Any other portalType assigns no cameras, so the serialized cam1/cam2 values stay in use.
     /// </summary>
-    private void AsignCameras() {
+    private void AssignCameras() {
         Camera[] cameras = FindObjectsOfType<Camera>();
 
         if (portalType == 1) {

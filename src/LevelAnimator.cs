@@ -137,9 +137,9 @@ public class LevelAnimator : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only the call with isFirst true moves on to the next level and animates the shadow out.
+    /// Only the call with isLast true moves on to the next level and animates the shadow out.
     /// </summary>
-    public void AnimateLevelFinish (ERotationAxis rotationAxisFinish, float rotationAmountFinish, bool overShoot, bool isFirst = false) {
+    public void AnimateLevelFinish (ERotationAxis rotationAxisFinish, float rotationAmountFinish, bool overShoot, bool isLast = false) {
         if (overrideAnimation) {
             rotationAxisFinish = rotationAxisFinishOverride;
             rotationAmountFinish = rotationAmountFinishOverride;
@@ -178,7 +178,7 @@ public class LevelAnimator : MonoBehaviour {
             tween = transform.DOLocalMoveY(transform.position.y + 10f, animationTime).SetDelay(finishDelay);
         }
 
-        if (isFirst) {
+        if (isLast) {
             tween.OnComplete(OnEndAnimationComplete);
             shadow = FindObjectOfType<ShadowScaleTween>();
             shadow.EndAnimation();

@@ -5,7 +5,7 @@ using DG.Tweening;
 public class ShadowScaleTween : MonoBehaviour {
 
     private Vector3 myscale;
-    private Sequence scalSequence;
+    private Sequence scaleSequence;
 
 	// Use this for initialization
 	void Start () {
@@ -21,18 +21,18 @@ public class ShadowScaleTween : MonoBehaviour {
     void scale()
     {
         // Every level animator scales in, so an earlier pulse is replaced rather than doubled.
-        scalSequence.Kill();
-        scalSequence = DOTween.Sequence();
-        scalSequence.SetEase(Ease.Linear);
-        scalSequence.SetLoops(-1);
+        scaleSequence.Kill();
+        scaleSequence = DOTween.Sequence();
+        scaleSequence.SetEase(Ease.Linear);
+        scaleSequence.SetLoops(-1);
         // Pulses 0.1 below full size on each axis and back, 10 s a cycle, repeating until killed.
-        scalSequence.Append(transform.DOScale(new Vector3(myscale.x - 0.1f, myscale.y - 0.1f, myscale.z - 0.1f), 5f));
-        scalSequence.Append(transform.DOScale(myscale, 5f));
+        scaleSequence.Append(transform.DOScale(new Vector3(myscale.x - 0.1f, myscale.y - 0.1f, myscale.z - 0.1f), 5f));
+        scaleSequence.Append(transform.DOScale(myscale, 5f));
     }
 
     public void EndAnimation() {
         // Stops the pulse, ends at 0.01 rather than zero, then deactivates the object.
-        scalSequence.Kill();
+        scaleSequence.Kill();
         transform.DOScale(0.01f, 2.5f).OnComplete(OnScaleOutComplete);
     }
 

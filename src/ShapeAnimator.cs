@@ -46,7 +46,7 @@ public class ShapeAnimator : MonoBehaviour
     Transform transformToAnimate;
     Transform originalParent;
 
-    bool isLooop;
+    bool isLoop;
 
     bool isAnimating;
 
@@ -104,10 +104,10 @@ public class ShapeAnimator : MonoBehaviour
     {
         if(animationType == EAnimationType.MOVE_LOOP || animationType == EAnimationType.ROTATE_LOOP)
         {
-            isLooop = true;
+            isLoop = true;
         }
 
-        if (isLooop)
+        if (isLoop)
         {
             if(animationType == EAnimationType.MOVE_LOOP)
             {

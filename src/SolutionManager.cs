@@ -16,7 +16,7 @@ public class SolutionManager : MonoBehaviour
     private EFeatureType activeFeature;
     private bool isLevelFinishAnimationPlaying = false;
 	private EdgeDetectorNode[] edgeDetectorNodes;
-	private Color colorOiginal;
+	private Color colorOriginal;
 	private bool blinking;
     private RotatorBeam[] rotatorBeams;
 	private InnerCube[] innerCubes;
@@ -121,7 +121,7 @@ public class SolutionManager : MonoBehaviour
 
 	/// <summary>
 	/// Ignored while a blink is running; blinking is cleared only when the fade back finishes, so
-	/// rapid calls cannot overwrite colorOiginal with a mid-blink color.
+	/// rapid calls cannot overwrite colorOriginal with a mid-blink color.
 	/// </summary>
 	public void BlinkCamera()
 	{
@@ -131,10 +131,10 @@ public class SolutionManager : MonoBehaviour
 		}
 		blinking = true;
 		Camera_Manager.Get().GetActiveCamera().DOKill();
-		colorOiginal = Camera_Manager.Get().GetActiveCamera().backgroundColor;
+		colorOriginal = Camera_Manager.Get().GetActiveCamera().backgroundColor;
 		// 0.1 s fade to the flash color, then 0.4 s back, 0.5 s in total.
 		Camera_Manager.Get().GetActiveCamera().DOColor(ColorHelper.hexToColor(ColorConfig.BLINK_COLOR_CAMERA), 0.1f).OnComplete(() => {
-            BlinkCameraColorBack(colorOiginal, 0.4f);
+            BlinkCameraColorBack(colorOriginal, 0.4f);
         });
     }
 
@@ -146,10 +146,10 @@ public class SolutionManager : MonoBehaviour
         }
         blinking = true;
         Camera_Manager.Get().GetActiveCamera().DOKill();
-        colorOiginal = Camera_Manager.Get().GetActiveCamera().backgroundColor;
+        colorOriginal = Camera_Manager.Get().GetActiveCamera().backgroundColor;
         // Shorter than BlinkCamera: 0.1 s out and 0.2 s back.
         Camera_Manager.Get().GetActiveCamera().DOColor(ColorHelper.hexToColor(ColorConfig.BLINK_COLOR_CAMERA_ERROR), 0.1f).OnComplete(() => {
-            BlinkCameraColorBack(colorOiginal, 0.2f);
+            BlinkCameraColorBack(colorOriginal, 0.2f);
         });
     }
 
@@ -265,7 +265,7 @@ public class SolutionManager : MonoBehaviour
 
         isLastLevel = SceneManager.GetActiveScene().buildIndex == SceneManager.sceneCountInBuildSettings - 1;
 
-        colorOiginal = Camera_Manager.Get().GetActiveCamera().backgroundColor;
+        colorOriginal = Camera_Manager.Get().GetActiveCamera().backgroundColor;
     }
 
     /// <summary>

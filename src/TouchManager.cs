@@ -33,8 +33,8 @@ public class TouchManager : MonoBehaviour
                 }
 
                 // 1000 means "nothing found", so a hit farther than 1000 units never wins.
-                float distanceToClosestTD = 1000;
-                float distanceToLookedAtBox = 1000;
+                float distanceToClosestPlaytime = 1000;
+                float distanceToTouchDetector = 1000;
                 float closestDistanceTD = 1000;
                 TouchDetector closestTouchDetector = null;
                 ITouchable closestPlaytime = null;
@@ -69,11 +69,11 @@ public class TouchManager : MonoBehaviour
                         || hits[k].transform.CompareTag(LayersAndTags.Tag.CONNECTION_LINE))
                     {
 
-                        if (hits[k].distance < distanceToClosestTD)
+                        if (hits[k].distance < distanceToClosestPlaytime)
                         {
-                            distanceToClosestTD = hits[k].distance;
+                            distanceToClosestPlaytime = hits[k].distance;
 
-                            if (blockDistance >= distanceToClosestTD)
+                            if (blockDistance >= distanceToClosestPlaytime)
                             {
                                 closestPlaytime = hits[k].transform.GetComponent<ITouchable>();
                             }
@@ -93,9 +93,9 @@ public class TouchManager : MonoBehaviour
 
                         if (distanceFromMouse < closestDistanceTD)
                         {
-                            distanceToLookedAtBox = hits[k].distance;
+                            distanceToTouchDetector = hits[k].distance;
 
-                            if (blockDistance >= distanceToLookedAtBox)
+                            if (blockDistance >= distanceToTouchDetector)
                             {
                                 closestDistanceTD = distanceFromMouse;
                                 closestTouchDetector = hits[k].transform.GetComponent<TouchDetector>();

@@ -14,12 +14,12 @@ public class VectorKeeper : MonoBehaviour
     {
         bool result = false;
 
-        Vector3 vector11 = new Vector3(MathHelper.Round(vectorIn1.x, 1), MathHelper.Round(vectorIn1.y, 1), MathHelper.Round(vectorIn1.z, 1));
-        Vector3 vector22 = new Vector3(MathHelper.Round(vectorIn2.x, 1), MathHelper.Round(vectorIn2.y, 1), MathHelper.Round(vectorIn2.z, 1));
+        Vector3 roundedVector1 = new Vector3(MathHelper.Round(vectorIn1.x, 1), MathHelper.Round(vectorIn1.y, 1), MathHelper.Round(vectorIn1.z, 1));
+        Vector3 roundedVector2 = new Vector3(MathHelper.Round(vectorIn2.x, 1), MathHelper.Round(vectorIn2.y, 1), MathHelper.Round(vectorIn2.z, 1));
 
-        if (vector11.x.Equals(MathHelper.Round(vector22.x, 1)) &&
-            vector11.y.Equals(MathHelper.Round(vector22.y, 1)) &&
-            vector11.z.Equals(MathHelper.Round(vector22.z, 1)))
+        if (roundedVector1.x.Equals(MathHelper.Round(roundedVector2.x, 1)) &&
+            roundedVector1.y.Equals(MathHelper.Round(roundedVector2.y, 1)) &&
+            roundedVector1.z.Equals(MathHelper.Round(roundedVector2.z, 1)))
         {
             result = true;
         }
@@ -34,22 +34,22 @@ public class VectorKeeper : MonoBehaviour
     {
         bool result = false;
 
-        Vector3 vector11 = new Vector3(MathHelper.Round(guzikRight.x, 1), MathHelper.Round(guzikRight.y, 1), MathHelper.Round(guzikRight.z, 1));
-        if (vector11.x.Equals(MathHelper.Round(guzikVisibleUp1.x, 1)) &&
-            vector11.y.Equals(MathHelper.Round(guzikVisibleUp1.y, 1)) &&
-            vector11.z.Equals(MathHelper.Round(guzikVisibleUp1.z, 1)))
+        Vector3 roundedRight = new Vector3(MathHelper.Round(guzikRight.x, 1), MathHelper.Round(guzikRight.y, 1), MathHelper.Round(guzikRight.z, 1));
+        if (roundedRight.x.Equals(MathHelper.Round(guzikVisibleUp1.x, 1)) &&
+            roundedRight.y.Equals(MathHelper.Round(guzikVisibleUp1.y, 1)) &&
+            roundedRight.z.Equals(MathHelper.Round(guzikVisibleUp1.z, 1)))
         {
             result = true;
         }
-        if (vector11.x.Equals(MathHelper.Round(guzikVisibleUp2.x, 1)) &&
-            vector11.y.Equals(MathHelper.Round(guzikVisibleUp2.y, 1)) &&
-            vector11.z.Equals(MathHelper.Round(guzikVisibleUp2.z, 1)))
+        if (roundedRight.x.Equals(MathHelper.Round(guzikVisibleUp2.x, 1)) &&
+            roundedRight.y.Equals(MathHelper.Round(guzikVisibleUp2.y, 1)) &&
+            roundedRight.z.Equals(MathHelper.Round(guzikVisibleUp2.z, 1)))
         {
             result = true;
         }
-        if (vector11.x.Equals(MathHelper.Round(guzikVisibleUp3.x, 1)) &&
-            vector11.y.Equals(MathHelper.Round(guzikVisibleUp3.y, 1)) &&
-            vector11.z.Equals(MathHelper.Round(guzikVisibleUp3.z, 1)))
+        if (roundedRight.x.Equals(MathHelper.Round(guzikVisibleUp3.x, 1)) &&
+            roundedRight.y.Equals(MathHelper.Round(guzikVisibleUp3.y, 1)) &&
+            roundedRight.z.Equals(MathHelper.Round(guzikVisibleUp3.z, 1)))
         {
             result = true;
         }
